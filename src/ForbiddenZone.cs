@@ -97,11 +97,11 @@ public class ForbiddenZone : MonoBehaviour
 						{
 							StartCoroutine(timerLogic.MoveToPosition(new Vector3(Camera.main.transform.position.x, transform.position.y - this.GetComponent<SpriteRenderer>().bounds.extents.y, Camera.main.transform.position.z), 0.015f, false));
 						}
-						GetComponent<BlinkingObject>().BlinkSprite(GetComponent<SpriteRenderer>(), Color.red, keepMarkingAlpha, 3);	// only blink for a few times (and keep the Warningsign marked [not alphaflash it] until the block gets destroyed)
+						GetComponent<BlinkingObject>().BlinkSprite(GetComponent<SpriteRenderer>(), Color.red, keepMarkingAlpha, 3, false, 20);	// only blink for a few times (and keep the Warningsign marked [not alphaflash it] until the block gets destroyed)
 					}
 					else
 					{
-						GetComponent<BlinkingObject>().BlinkSprite(GetComponent<SpriteRenderer>(), Color.red, keepMarkingAlpha, actParamD);
+						GetComponent<BlinkingObject>().BlinkSprite(GetComponent<SpriteRenderer>(), Color.red, keepMarkingAlpha, actParamD, false, 20);
 					}
 				}
 

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A new launch of the app for each test: empty engine, services and save folder.</summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string saveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        Engine.Out = TextWriter.Null;
+        StoreInventory.Reset();
+        GooglePlayGames.PlayGamesPlatform.Instance.Reset();
+        foreach (Type type in typeof(MainMenuLogic).Assembly.GetTypes())
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);
+        Application.persistentDataPath = saveFolder;
+        Directory.CreateDirectory(saveFolder);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(saveFolder, true);
+    }
+}
