@@ -25,6 +25,28 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(saveFolder);
     }
 
+    /// <summary>Starts the host on this test's save folder; its output is kept in Output.</summary>
+    protected Host Launch()
+    {
+        Output = new StringWriter();
+        Host host = new Host(Output);
+        host.Start(saveFolder);
+        return host;
+    }
+
+    protected StringWriter Output { get; private set; }
+
+    protected static bool OnScreen(string line)
+    {
+        return Host.Screenshot().Contains(line);
+    }
+
+    /// <summary>Runs the commands a player's taps would send.</summary>
+    protected static void Play(Host host, params string[] commands)
+    {
+        foreach (string command in commands) host.Execute(command);
+    }
+
     public void Dispose()
     {
         Directory.Delete(saveFolder, true);

@@ -126,6 +126,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The objects of the running scenes, in the order they were made.</summary>
+        public static IEnumerable<GameObject> SceneObjects() { return LiveObjects(); }
+
         internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(o => !o.destroyed && !o.isAsset).ToList(); }
 
         internal static IEnumerable<T> LiveComponents<T>()

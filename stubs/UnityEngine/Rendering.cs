@@ -108,11 +108,6 @@ namespace UnityEngine
         /// <summary>Size in world units; blank placeholder sprites are one unit square.</summary>
         public Vector2 size = new Vector2(1, 1);
         public Texture2D texture;
-
-        public static Sprite Create(string name, float width = 1, float height = 1)
-        {
-            return new Sprite { name = name, size = new Vector2(width, height) };
-        }
     }
 
     public class Renderer : Component

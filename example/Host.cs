@@ -1,0 +1,175 @@
+// The host: what the Unity player does for the game. It registers the scene builders and prefabs,
+// loads scene 0, turns typed commands into input and frames, and prints what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Host
+{
+    public const string Help = "Commands: click NAME | tap X Y | drag X1 Y1 X2 Y2 | scroll N | key escape|menu | wait SECONDS | show | quit";
+
+    private readonly TextWriter output;
+    private List<string> lastScreen = new List<string>();
+
+    public bool Ended { get; private set; }
+
+    public Host(TextWriter output)
+    {
+        this.output = output;
+    }
+
+    /// <summary>A new launch: an empty engine and services, the game's saves in dataFolder, scene 0 loaded.</summary>
+    public void Start(string dataFolder)
+    {
+        Engine.Reset();
+        Engine.Out = output;
+        Soomla.Store.StoreInventory.Reset();
+        GooglePlayGames.PlayGamesPlatform.Instance.Reset();
+        // A new process starts with the game's static singletons empty.
+        foreach (Type type in typeof(MainMenuLogic).Assembly.GetTypes())
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);
+        Directory.CreateDirectory(dataFolder);
+        Application.persistentDataPath = dataFolder;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        Resources.folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Screen.width = 1920;
+        Screen.height = 1080;
+        Engine.RegisterScene(0, MainMenuScene.Build);
+        Engine.LoadScene(0);
+        Engine.Frame();
+        lastScreen = new List<string>();
+        PrintChanges();
+    }
+
+    public void Execute(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || Ended) return;
+        string argument = line.Trim().Substring(words[0].Length).Trim();
+        switch (words[0])
+        {
+            case "click": Click(argument); break;
+            case "tap": Press(Point(words, 1)); break;
+            case "drag": Drag(Point(words, 1), Point(words, 3)); break;
+            case "scroll": Input.Scroll(Number(words, 1)); Frames(3); break;
+            case "key":
+                Input.PressKey(argument == "menu" ? KeyCode.Menu : KeyCode.Escape);
+                Frames(3);
+                break;
+            case "wait": Engine.RunSeconds(Number(words, 1)); break;
+            case "show":
+                lastScreen = Screenshot();
+                output.WriteLine(string.Join(Environment.NewLine, lastScreen));
+                return;
+            case "quit": Ended = true; return;
+            default: output.WriteLine("Unknown command. " + Help); return;
+        }
+        PrintChanges();
+        if (Engine.QuitRequested)
+        {
+            output.WriteLine("The game quit.");
+            Ended = true;
+        }
+    }
+
+    private static float Number(string[] words, int index)
+    {
+        return float.Parse(words[index], CultureInfo.InvariantCulture);
+    }
+
+    private static Vector3 Point(string[] words, int index)
+    {
+        return new Vector3(Number(words, index), Number(words, index + 1), 0);
+    }
+
+    private void Frames(int count)
+    {
+        for (int i = 0; i < count && !Engine.QuitRequested; i++) Engine.Frame();
+    }
+
+    /// <summary>A UI button's onClick, else a press and release on the object, as a tap on it would.</summary>
+    private void Click(string name)
+    {
+        GameObject target = GameObject.Find(name);
+        if (target == null)
+        {
+            output.WriteLine("Nothing named \"" + name + "\" is on screen.");
+            return;
+        }
+        Button button = target.GetComponent<Button>();
+        if (button != null)
+        {
+            if (button.IsInteractable()) button.onClick.Invoke();
+            Frames(3);
+            return;
+        }
+        GUITexture gui = target.GetComponent<GUITexture>();
+        Vector3 point = gui != null ? (Vector3)gui.GetScreenRect().center
+            : Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : Vector3.zero;
+        Press(point);
+    }
+
+    private void Press(Vector3 point)
+    {
+        Input.SetMouse(point, true);
+        Engine.Frame();
+        Input.SetMouse(point, false);
+        Frames(3);
+    }
+
+    private void Drag(Vector3 from, Vector3 to)
+    {
+        const int steps = 10;
+        for (int i = 0; i <= steps; i++)
+        {
+            Input.SetMouse(Vector3.Lerp(from, to, (float)i / steps), true);
+            Engine.Frame();
+        }
+        Input.SetMouse(to, false);
+        Frames(3);
+    }
+
+    private void PrintChanges()
+    {
+        List<string> screen = Screenshot();
+        foreach (string gone in lastScreen.Except(screen)) output.WriteLine("- " + gone);
+        foreach (string shown in screen.Except(lastScreen)) output.WriteLine("+ " + shown);
+        lastScreen = screen;
+    }
+
+    /// <summary>The active scene and every visible text, GUI text and texture, button, image and playing sound.</summary>
+    public static List<string> Screenshot()
+    {
+        List<string> lines = new List<string> { "scene " + Engine.ActiveScene };
+        foreach (GameObject go in Engine.SceneObjects().Where(o => o.activeInHierarchy))
+        {
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled && text.text.Length > 0) lines.Add("text " + go.name + ": " + Flat(text.text));
+            GUIText guiText = go.GetComponent<GUIText>();
+            if (guiText != null && guiText.enabled && guiText.text.Length > 0) lines.Add("guitext " + go.name + ": " + Flat(guiText.text));
+            Image image = go.GetComponent<Image>();
+            string sprite = image != null && image.enabled && image.sprite != null ? " [" + image.sprite.name + "]" : "";
+            if (image != null && image.color != Color.white) sprite += " tinted " + image.color;
+            if (go.GetComponent<Button>() != null) lines.Add("button " + go.name + sprite);
+            else if (sprite.Length > 0) lines.Add("image " + go.name + sprite);
+            RawImage rawImage = go.GetComponent<RawImage>();
+            if (rawImage != null && rawImage.enabled && rawImage.texture != null) lines.Add("image " + go.name + " [" + rawImage.texture.name + "]");
+            GUITexture guiTexture = go.GetComponent<GUITexture>();
+            if (guiTexture != null && guiTexture.enabled) lines.Add("guitexture " + go.name + (guiTexture.texture != null ? " [" + guiTexture.texture.name + "]" : ""));
+            AudioSource audio = go.GetComponent<AudioSource>();
+            if (audio != null && audio.isPlaying && audio.loop) lines.Add("music " + go.name + " playing");
+        }
+        return lines;
+    }
+
+    private static string Flat(string text)
+    {
+        return text.Trim().Replace("\n", " / ");
+    }
+}
