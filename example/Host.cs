@@ -40,7 +40,9 @@ public class Host
         Resources.folder = Path.Combine(AppContext.BaseDirectory, "Resources");
         Screen.width = 1920;
         Screen.height = 1080;
+        Engine.Build(Prefabs.Register);
         Engine.RegisterScene(0, MainMenuScene.Build);
+        Engine.RegisterScene(1, IntroScene.Build);
         Engine.LoadScene(0);
         Engine.Frame();
         lastScreen = new List<string>();
@@ -161,11 +163,24 @@ public class Host
             RawImage rawImage = go.GetComponent<RawImage>();
             if (rawImage != null && rawImage.enabled && rawImage.texture != null) lines.Add("image " + go.name + " [" + rawImage.texture.name + "]");
             GUITexture guiTexture = go.GetComponent<GUITexture>();
-            if (guiTexture != null && guiTexture.enabled) lines.Add("guitexture " + go.name + (guiTexture.texture != null ? " [" + guiTexture.texture.name + "]" : ""));
+            Rect rect = guiTexture != null ? guiTexture.GetScreenRect() : new Rect();
+            if (guiTexture != null && guiTexture.enabled && rect.xMax > 0 && rect.x < Screen.width && rect.yMax > 0 && rect.y < Screen.height)
+                lines.Add("guitexture " + go.name + (guiTexture.texture != null ? " [" + guiTexture.texture.name + "]" : ""));
+            SpriteRenderer spriteRenderer = go.GetComponent<SpriteRenderer>();
+            if (spriteRenderer != null && spriteRenderer.enabled && spriteRenderer.sprite != null)
+                lines.Add("sprite " + ObjectPath(go) + " [" + spriteRenderer.sprite.name + "]" + (spriteRenderer.color != Color.white ? " " + spriteRenderer.color : ""));
+            Animator animator = go.GetComponent<Animator>();
+            if (animator != null && animator.triggers.Count > 0) lines.Add("animation " + go.name + ": " + string.Join(", ", animator.triggers));
             AudioSource audio = go.GetComponent<AudioSource>();
             if (audio != null && audio.isPlaying && audio.loop) lines.Add("music " + go.name + " playing");
         }
-        return lines;
+        return lines.GroupBy(line => line).Select(same => same.Count() == 1 ? same.Key : same.Key + " x" + same.Count()).ToList();
+    }
+
+    private static string ObjectPath(GameObject go)
+    {
+        Transform parent = go.transform.parent;
+        return parent == null ? go.name : parent.name + "/" + go.name;
     }
 
     private static string Flat(string text)

@@ -371,6 +371,7 @@ public class IntroLogic : MonoBehaviour
 
 	public void ActivateIntroText (int currentStoryPart)
 	{
+		introTextContainer.transform.GetChild (currentStoryPart - 1).gameObject.SetActive (true);
 	}
 
 	public void DeactivateIntroText (int currentStoryPart)
