@@ -26,14 +26,7 @@ public class Host
     /// <summary>A new launch: an empty engine and services, the game's saves in dataFolder, scene 0 loaded.</summary>
     public void Start(string dataFolder)
     {
-        Engine.Reset();
-        Engine.Out = output;
-        Soomla.Store.StoreInventory.Reset();
-        GooglePlayGames.PlayGamesPlatform.Instance.Reset();
-        // A new process starts with the game's static singletons empty.
-        foreach (Type type in typeof(MainMenuLogic).Assembly.GetTypes())
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);
+        NewProcess(output);
         Directory.CreateDirectory(dataFolder);
         Application.persistentDataPath = dataFolder;
         Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
@@ -47,6 +40,18 @@ public class Host
         Engine.Frame();
         lastScreen = new List<string>();
         PrintChanges();
+    }
+
+    /// <summary>What a new process of the app starts with: an empty engine and services and the game's static singletons empty.</summary>
+    public static void NewProcess(TextWriter output)
+    {
+        Engine.Reset();
+        Engine.Out = output;
+        Soomla.Store.StoreInventory.Reset();
+        GooglePlayGames.PlayGamesPlatform.Instance.Reset();
+        foreach (Type type in typeof(MainMenuLogic).Assembly.GetTypes())
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);
     }
 
     public void Execute(string line)

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -14,13 +12,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        Engine.Reset();
-        Engine.Out = TextWriter.Null;
-        StoreInventory.Reset();
-        GooglePlayGames.PlayGamesPlatform.Instance.Reset();
-        foreach (Type type in typeof(MainMenuLogic).Assembly.GetTypes())
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);
+        Host.NewProcess(TextWriter.Null);
         Application.persistentDataPath = saveFolder;
         Directory.CreateDirectory(saveFolder);
     }

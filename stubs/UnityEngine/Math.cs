@@ -115,7 +115,6 @@ namespace UnityEngine
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
         public static Color cyan { get { return new Color(0, 1, 1, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -133,8 +132,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
         public float xMax { get { return x + width; } }
         public float yMax { get { return y + height; } }
         public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
@@ -167,13 +164,8 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Sign(float f) { return f >= 0 ? 1 : -1; }
     }
 
     public static class Random
@@ -187,8 +179,6 @@ namespace UnityEngine
 
         /// <summary>Upper end exclusive, like Unity's int Range; an empty range gives min.</summary>
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-
-        public static float value { get { return (float)generator.NextDouble(); } }
     }
 
     public static class Time
@@ -199,6 +189,5 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float fixedDeltaTime { get { return Engine.FixedTime; } }
         public static float realtimeSinceStartup { get { return (float)Engine.realTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         public Vector2 velocity;
         public float mass = 1;
-        public float gravityScale = 1;
         public bool simulated = true;
 
         public bool freezeRotation
@@ -75,6 +74,8 @@ namespace UnityEngine
     public static class Physics2D
     {
         private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Clear() { touching.Clear(); }
 
         internal static void Step()
         {

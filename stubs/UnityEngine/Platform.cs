@@ -82,14 +82,10 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27, Menu = 319 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
-        public int fingerId;
     }
 
     public static class Input
@@ -276,17 +272,12 @@ namespace UnityEngine
     /// <summary>Reads file:// addresses at once; there is no network.</summary>
     public class WWW : YieldInstruction
     {
-        public string url { get; }
         public byte[] bytes { get; }
-        public string error { get; }
-        public bool isDone { get { return true; } }
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
             if (File.Exists(path)) bytes = File.ReadAllBytes(path);
-            else error = "Cannot open " + url;
         }
 
         public Texture2D texture

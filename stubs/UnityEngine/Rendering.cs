@@ -38,8 +38,6 @@ namespace UnityEngine
             return pixels[y * width + x];
         }
 
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-
         /// <summary>Reads the screen, which this engine leaves blank (black).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -113,7 +111,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, new Vector3(1, 1, 0))); } }
     }
@@ -122,7 +119,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
 
         public override Bounds bounds
         {
@@ -156,7 +152,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 
     public class AudioClip : Object
@@ -168,17 +163,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public float pitch = 1;
         public bool loop;
-        public bool mute;
-        public bool isPlaying { get; private set; }
-        /// <summary>How often the source was started, so a run can tell a sound was made.</summary>
-        public int timesPlayed { get; private set; }
-
-        public void Play() { isPlaying = true; timesPlayed++; }
         public float panStereo;
+        public bool isPlaying { get; private set; }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { timesPlayed++; }
+        public void Play() { isPlaying = true; }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
     }
@@ -190,7 +180,6 @@ namespace UnityEngine
         public float speed = 1;
 
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) { triggers.Add(stateName); }
     }
 
