@@ -8,7 +8,7 @@ public class ConsistentDataHandler : MonoBehaviour
 {
     public static ConsistentDataHandler consistentDataHandler;
 
-    public const int ACHIEVEMENT_COUNT = 27;
+    private const int ACHIEVEMENT_COUNT = 27;
 
     public int gameMode = 1; // 1 story, 2 creative
     public bool soundActive = true;

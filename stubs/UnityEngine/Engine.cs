@@ -278,7 +278,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Out.WriteLine("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Out.WriteLine("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Coroutine co = new Coroutine { owner = owner, routine = routine };
