@@ -67,8 +67,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics2D
