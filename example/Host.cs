@@ -34,8 +34,11 @@ public class Host
         Screen.width = 1920;
         Screen.height = 1080;
         Engine.Build(Prefabs.Register);
+        Engine.Build(WorldPrefabs.Register);
         Engine.RegisterScene(0, MainMenuScene.Build);
         Engine.RegisterScene(1, IntroScene.Build);
+        Engine.RegisterScene(2, WorldScene.BuildWorld1);
+        Engine.RegisterScene(3, WorldScene.BuildWorld2);
         Engine.LoadScene(0);
         Engine.Frame();
         lastScreen = new List<string>();

@@ -383,6 +383,7 @@ public class WorldDataHandler : MonoBehaviour
         byte[] encryptionKey = new byte[32]; // Placeholder: the real 32-byte key goes here
         RijndaelManaged rijndaelManaged = new RijndaelManaged();
         rijndaelManaged.Key = encryptionKey;
+        rijndaelManaged.IV = new byte[16]; // Fixed beside the placeholder key, so a save is read back with the IV it was written with
         rijndaelManaged.Mode = CipherMode.CBC;
         rijndaelManaged.Padding = PaddingMode.PKCS7;
         if (mode == 1)

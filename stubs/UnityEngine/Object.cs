@@ -147,7 +147,9 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            CollectInChildren(transform, includeInactive, found);
+            // As in Unity, the object itself is always searched; its children only when active.
+            found.AddRange(GetComponents<T>());
+            foreach (Transform child in transform.children.ToList()) CollectInChildren(child, includeInactive, found);
             return found.ToArray();
         }
 
