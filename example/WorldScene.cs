@@ -85,6 +85,7 @@ public static class WorldScene
         timer.graphicsLevelLowContainer = Obj("Low Graphics");
         GameObject windArea = Obj("Wind Area", timer.graphicsLevelHighContainer);
         windArea.AddComponent<WindArea>();
+        Obj("Wind Area Sprite", windArea).AddComponent<SpriteRenderer>().sprite = SizedArt("Wind", 40, 200);
         windArea.AddComponent<BoxCollider2D>().size = new Vector2(40, 200);
         windArea.GetComponent<BoxCollider2D>().isTrigger = true;
         timer.windAreaList.Add(windArea);
@@ -109,7 +110,10 @@ public static class WorldScene
         timer.infoDisplay.transform.position = new Vector3(0.5f, 0.95f, 0);
         GuiText("Info Text", timer.infoDisplay, 0, 0, "");
         Gui("Info Points Icon", timer.infoDisplay, -0.05f, 0, 0.03f, 0.05f, "Points");
+        timer.runBasicTutorial = true;
         timer.firstTutorialObject = Obj("First Tutorial Arrow", null, false);
+        timer.firstTutorialObject.AddComponent<TutorialTouch>();
+        timer.firstTutorialObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
         timer.secondTutorialObject = Obj("Second Tutorial Arrow", null, false);
         timer.secondTutorialObject.AddComponent<RectTransform>();
         timer.thirdTutorialObject = Obj("Third Tutorial Arrow", null, false);
@@ -196,6 +200,7 @@ public static class WorldScene
             GuiText("Chapter " + chapter + " Label", chapterButton, 0, 0, chapter.ToString());
         }
 
+        Gui("Pause Button", null, 0.96f, 0.92f, 0.05f, 0.09f, "Pause").AddComponent<InGameMenuButton>();
         GameObject undo = Gui("Undo Button", null, 0.79f, 0.92f, 0.05f, 0.09f, "Undo");
         undo.AddComponent<UndoButton>().tutorialObject = Obj("Undo Tutorial Arrow", null, false);
         GameObject counter = Gui("Creative Mode Counter Button", null, 0.72f, 0.92f, 0.05f, 0.09f, "Counter");
