@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 public class Host
 {
-    public const string Help = "Commands: click NAME | tap X Y | drag X1 Y1 X2 Y2 | scroll N | key escape|menu | wait SECONDS | show | quit";
+    public const string Help = "Commands: click NAME | tap X Y | drag X1 Y1 X2 Y2 | pinch FROM TO | scroll N | key escape|menu | wait SECONDS | show | quit";
 
     private readonly TextWriter output;
     private List<string> lastScreen = new List<string>();
@@ -67,6 +67,7 @@ public class Host
             case "click": Click(argument); break;
             case "tap": Press(Point(words, 1)); break;
             case "drag": Drag(Point(words, 1), Point(words, 3)); break;
+            case "pinch": Pinch(Number(words, 1), Number(words, 2)); break;
             case "scroll": Input.Scroll(Number(words, 1)); Frames(3); break;
             case "key":
                 Input.PressKey(argument == "menu" ? KeyCode.Menu : KeyCode.Escape);
@@ -142,6 +143,22 @@ public class Host
             Engine.Frame();
         }
         Input.SetMouse(to, false);
+        Frames(3);
+    }
+
+    /// <summary>Two touches about the screen's centre whose distance goes from one length to another over ten frames.</summary>
+    private void Pinch(float from, float to)
+    {
+        const int steps = 10;
+        Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        for (int i = 0; i <= steps; i++)
+        {
+            float half = (from + (to - from) * i / steps) / 2, moved = i == 0 ? 0 : (to - from) / steps / 2;
+            Input.SetTouches(new Touch { position = centre - new Vector2(half, 0), deltaPosition = new Vector2(-moved, 0) },
+                new Touch { position = centre + new Vector2(half, 0), deltaPosition = new Vector2(moved, 0) });
+            Engine.Frame();
+        }
+        Input.SetTouches();
         Frames(3);
     }
 

@@ -23,7 +23,7 @@ public static class MainMenuScene
         }
 
         menu.menuElements = Obj("Menu Elements");
-        menu.titleText = Label("Title", menu.menuElements, "The Tower").gameObject;
+        menu.titleText = Label("Title", menu.menuElements, "Main Menu").gameObject;
         Button("Play Button", menu.menuElements, menu.WorldSelectionButtonClicked);
         Button("Settings Button", menu.menuElements, menu.SettingsButtonClicked);
         Button("Info Button", menu.menuElements, menu.InfoButtonClicked);

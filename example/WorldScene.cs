@@ -203,6 +203,7 @@ public static class WorldScene
         Gui("Pause Button", null, 0.96f, 0.92f, 0.05f, 0.09f, "Pause").AddComponent<InGameMenuButton>();
         GameObject undo = Gui("Undo Button", null, 0.79f, 0.92f, 0.05f, 0.09f, "Undo");
         undo.AddComponent<UndoButton>().tutorialObject = Obj("Undo Tutorial Arrow", null, false);
+        Gui("Undo Highlight", undo, 0, 0, 0.05f, 0.09f, "Undo Highlight").AddComponent<BlinkingObject>();
         GameObject counter = Gui("Creative Mode Counter Button", null, 0.72f, 0.92f, 0.05f, 0.09f, "Counter");
         counter.AddComponent<CreativeModeCounterButton>();
         Gui("Counter Number", counter, 0, 0, 0.05f, 0.09f, "Counter Number");

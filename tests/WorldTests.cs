@@ -1,0 +1,149 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests : GameTest
+{
+    /// <summary>A new user's way into world 2 (scene 2): the intro once, then world 2 in story mode, its tutorial video closed.</summary>
+    private Host StartWorld(int menuWorld = 2)
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        if (menuWorld == 3)
+        {
+            ConsistentDataHandler.consistentDataHandler.worldsUnlocked[1] = 1;
+            ConsistentDataHandler.consistentDataHandler.SaveData();
+        }
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button");
+        if (menuWorld == 3) Play(host, "click Forward Button", "click World 2 Picture");
+        else Play(host, "click World 1 Picture");
+        Play(host, "click Story Mode Button", "wait 1");
+        if (menuWorld == 2) Play(host, "click Video Close Button");
+        return host;
+    }
+
+    /// <summary>World 2 with its basic tutorial skipped, so every tap builds.</summary>
+    private Host StartBuilding()
+    {
+        Host host = StartWorld();
+        Play(host, "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        return host;
+    }
+
+    private static GameObject[] Blocks(string name)
+    {
+        return Engine.SceneObjects().Where(o => o.name == name + "(Clone)").ToArray();
+    }
+
+    private static TimerLogic Timer()
+    {
+        return GameObject.Find("Scripts").GetComponent<TimerLogic>();
+    }
+
+    [Fact]
+    public void StartingAWorldSavesItsDefaultsHandsOutTheStageAndBuildsTheTutorialCastle()
+    {
+        StartWorld();
+
+        Assert.Equal(2, Engine.ActiveScene);
+        Assert.True(File.Exists(Path.Combine(saveFolder, "gameData1World1.dat")));
+        Assert.True(File.Exists(Path.Combine(saveFolder, "gameData2World1.dat")));
+        Assert.Single(Blocks("Quadratic"));
+        Assert.Equal(5, Blocks("StandardBlock").Length);
+        Assert.Equal(5, Blocks("HalfBlock").Length);
+        Assert.True(OnScreen("guitext Standard Count: 10"));
+        Assert.True(OnScreen("guitext Half Block Count: 10"));
+        Assert.True(OnScreen("text Tutorial Counter Text: Tutorial - 1/3"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheBasicTutorialStepsOnTheMasterMenuTheStandardButtonAndItsTaps()
+    {
+        Host host = StartWorld();
+        Play(host, "click Master Menu Button", "wait 2", "click Standard Button");
+        Assert.Equal(1, Timer().currentTutorialStep);
+        Assert.True(OnScreen("text Tutorial Text: spawn blocks until / you reach the line..."));
+
+        Play(host, "click First Tutorial Arrow", "wait 1", "click First Tutorial Arrow", "wait 1");
+
+        Assert.Equal(3, Timer().currentTutorialStep);
+        Assert.Equal(7, Blocks("StandardBlock").Length);
+        Assert.True(OnScreen("guitext Standard Count: 8"));
+    }
+
+    [Fact]
+    public void ATapBuildsASnappedBlockAndATapOnItRemovesItAndGivesItsUseBack()
+    {
+        Host host = StartBuilding();
+        Play(host, "click Standard Button", "tap 1100 700", "wait 1");
+
+        GameObject placed = Blocks("StandardBlock").Last();
+        ObjectCreationLogic creation = GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>();
+        Assert.Equal(creation.RoundToPosition(placed.transform.position.x, placed.name), placed.transform.position.x, 3);
+        Assert.Equal(6, Blocks("StandardBlock").Length);
+        Assert.True(OnScreen("guitext Standard Count: 9"));
+
+        Play(host, "tap 1100 700", "wait 1");
+
+        Assert.Equal(5, Blocks("StandardBlock").Length);
+        Assert.True(OnScreen("guitext Standard Count: 10"));
+    }
+
+    [Fact]
+    public void AResumedWorldRebuildsTheAutosavedTowerWithoutTheTutorial()
+    {
+        Host host = StartBuilding();
+        Play(host, "click Standard Button", "tap 1100 700", "wait 1");
+        Vector3 placed = Blocks("StandardBlock").Last().transform.position;
+        Play(host, "key escape", "click Save Button", "wait 1", "click Save Slot 1", "wait 1", "key escape", "click Main Menu Button", "wait 1");
+        Assert.Equal(0, Engine.ActiveScene);
+        Assert.True(File.Exists(Path.Combine(saveFolder, "autoSaveV2World1.dat")));
+
+        Play(host, "click Play Button", "click Forward Button", "click World 1 Picture", "click Story Mode Button", "wait 1");
+
+        Assert.Equal(2, Engine.ActiveScene);
+        Assert.Contains(Blocks("StandardBlock"), block => block.transform.position == placed);
+        Assert.False(Timer().runBasicTutorial);
+    }
+
+    [Fact]
+    public void WorldThreeOpensWithoutATutorialAndUndoTakesBackPlacementsAndRemovals()
+    {
+        Host host = StartWorld(3);
+        Assert.Equal(3, Engine.ActiveScene);
+        Assert.Equal(2, WorldDataHandler.worldDataHandler.currentWorld);
+        Assert.Empty(Blocks("StandardBlock"));
+        Play(host, "wait 2", "click Standard Button", "tap 1000 600", "wait 1", "tap 1300 600", "wait 1");
+        Assert.Equal(2, Blocks("StandardBlock").Length);
+
+        Play(host, "tap 1000 600", "wait 1");
+        Assert.Single(Blocks("StandardBlock"));
+        Play(host, "click Undo Button", "wait 1");
+        Assert.Equal(2, Blocks("StandardBlock").Length);
+        Play(host, "click Undo Button", "wait 1");
+        Assert.Single(Blocks("StandardBlock"));
+    }
+
+    [Fact]
+    public void DragPansScrollZoomsAndPinchZoomsTheWorldCameraWithItsParallax()
+    {
+        Host host = StartBuilding();
+        Camera camera = Camera.main;
+        Vector3 before = camera.transform.position;
+        Vector3 layer = GameObject.Find("Parallax Background").transform.GetChild(1).position;
+
+        Play(host, "drag 1200 300 800 300");
+        Assert.True(camera.transform.position.x > before.x);
+        Assert.NotEqual(layer, GameObject.Find("Parallax Background").transform.GetChild(1).position);
+
+        float size = camera.orthographicSize;
+        Play(host, "scroll -1");
+        Assert.True(camera.orthographicSize > size);
+        size = camera.orthographicSize;
+        Play(host, "pinch 600 200");
+        Assert.True(camera.orthographicSize > size);
+    }
+}
