@@ -111,6 +111,7 @@ public static class WorldScene
         GuiText("Info Text", timer.infoDisplay, 0, 0, "");
         Gui("Info Points Icon", timer.infoDisplay, -0.05f, 0, 0.03f, 0.05f, "Points");
         timer.runBasicTutorial = true;
+        timer.topCameraBorderOffset = 200; // room above the first stages to zoom out into photo mode
         timer.firstTutorialObject = Obj("First Tutorial Arrow", null, false);
         timer.firstTutorialObject.AddComponent<TutorialTouch>();
         timer.firstTutorialObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);

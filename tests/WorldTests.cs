@@ -145,5 +145,11 @@ public class WorldTests : GameTest
         size = camera.orthographicSize;
         Play(host, "pinch 600 200");
         Assert.True(camera.orthographicSize > size);
+
+        Play(host, "pinch 1800 100", "pinch 1800 100", "pinch 1800 100");
+        Assert.True(camera.orthographicSize > Timer().photoEndFadeSize);
+        Assert.True(GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>().photoModeActive);
+        Assert.True(OnScreen("guitexture Master Photo Button [Camera]"));
+        Assert.False(OnScreen("guitexture Master Menu Button [Master Menu Open]"));
     }
 }
