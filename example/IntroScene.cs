@@ -101,6 +101,8 @@ public static class IntroScene
 
         IntroCamera introCamera = camera.AddComponent<IntroCamera>();
         introCamera.introLogic = intro;
+        introCamera.movementAllowed = true;
+        introCamera.zoomingAllowed = true;
         introCamera.leftCameraBorder = -150;
         introCamera.rightCameraBorder = 150;
         introCamera.bottomCameraBorder = -45;

@@ -144,4 +144,24 @@ public class IntroTests : GameTest
         Play(host, "key menu", "click Main Menu Button");
         Assert.Equal(0, Engine.ActiveScene);
     }
+
+    [Fact]
+    public void DragPansScrollAndPinchZoomTheIntroCameraWithItsParallax()
+    {
+        Host host = StartIntro();
+        Play(host, "wait 2", "click Story Button", "click Story Button", "click Story Button", "click Play Button", "wait 3");
+        Vector3 before = Camera.main.transform.position;
+        Vector3 layer = GameObject.Find("Parallax Background").transform.GetChild(1).position;
+
+        Play(host, "drag 1200 300 800 300");
+        Assert.True(Camera.main.transform.position.x > before.x);
+        Assert.NotEqual(layer, GameObject.Find("Parallax Background").transform.GetChild(1).position);
+
+        float size = Camera.main.orthographicSize;
+        Play(host, "scroll -1");
+        Assert.True(Camera.main.orthographicSize > size);
+        size = Camera.main.orthographicSize;
+        Play(host, "pinch 200 800");
+        Assert.True(Camera.main.orthographicSize < size);
+    }
 }
