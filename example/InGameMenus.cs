@@ -25,10 +25,13 @@ public static class InGameMenus
             Image row = Picture("New Items Row " + (i + 1), logic.stageClearedMenu, "New Items", false);
             Label("New Items Row " + (i + 1) + " Text", row.gameObject, "");
         }
-        Slots(Obj("Stage Cleared Background", logic.stageClearedMenu), 27, "Cleared");
+        GameObject cleared = Obj("Stage Cleared Background", logic.stageClearedMenu);
+        Slots(cleared, 10, "Cleared");
+        ButtonWithText("Cleared Save Button", cleared, "Save", () => logic.MainSaveButtonClicked(1));
+        ButtonWithText("Cleared Main Menu Button", cleared, "Main menu", () => logic.MainMenuButtonClicked(1));
+        Slots(cleared, 15, "Cleared");
         ButtonWithText("Look Button", logic.stageClearedMenu, "Look", logic.LookButtonClicked);
-        Buttons(logic.stageClearedMenu, ("Continue Button", () => logic.ResumeButtonClicked(1)), ("Cleared Save Button", () => logic.MainSaveButtonClicked(1)),
-            ("Cleared Main Menu Button", () => logic.MainMenuButtonClicked(1)));
+        Buttons(logic.stageClearedMenu, ("Continue Button", () => logic.ResumeButtonClicked(1)));
 
         logic.stageFailedMenu = Menu("Stage Failed Menu", "Stage failed", 7);
         ButtonWithText("Failed Look Button", logic.stageFailedMenu, "Look", logic.LookButtonClicked);

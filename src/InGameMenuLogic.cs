@@ -887,6 +887,11 @@ public class InGameMenuLogic : MonoBehaviour
 					}
 				}
 			}
+			else if(lastButtonClicked == 17)
+			{
+				toggleStageFailedMenu = true;
+				ToggleInGameMenu(17);
+			}
 			else if(lastButtonClicked == 24)
 			{
 				toggleStageFailedMenu = true;

@@ -96,6 +96,7 @@ public class SoundLogic : MonoBehaviour
     {
         if (soundActive)
         {
+            levelFailedSource.Play();
         }
     }
 

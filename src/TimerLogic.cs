@@ -468,8 +468,8 @@ public partial class TimerLogic : MonoBehaviour {
               }
             }
   					
-  					inGameMenuLogic.newBlocksCount = 0;
-  					inGameMenuLogic.newBonusBlocksCount = 0;
+  					inGameMenuLogic.newBlocksCount = newBlocksCount;
+  					inGameMenuLogic.newBonusBlocksCount = newBonusBlocksCount;
   					newBlocksCount = 0;
   					newBonusBlocksCount = 0;
   					
@@ -517,8 +517,8 @@ public partial class TimerLogic : MonoBehaviour {
             simulationStarted = false;
             StageFinishedPhase4();
 
-            inGameMenuLogic.newBlocksCount = 0;
-            inGameMenuLogic.newBonusBlocksCount = 0;
+            inGameMenuLogic.newBlocksCount = newBlocksCount;
+            inGameMenuLogic.newBonusBlocksCount = newBonusBlocksCount;
             newBlocksCount = 0;
             newBonusBlocksCount = 0;
 

@@ -153,3 +153,53 @@ public class WorldTests : GameTest
         Assert.False(OnScreen("guitexture Master Menu Button [Master Menu Open]"));
     }
 }
+
+public class RoundTests : GameTest
+{
+    private Host StartBuilding()
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Story Mode Button",
+            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        return host;
+    }
+
+    private static TimerLogic Timer()
+    {
+        return GameObject.Find("Scripts").GetComponent<TimerLogic>();
+    }
+
+    [Fact]
+    public void PlayIsRefusedWhileTheStageLineIsNotReached()
+    {
+        Host host = StartBuilding();
+        Play(host, "click Standard Button", "tap 960 200", "wait 1", "click Play Button", "wait 1");
+
+        Assert.False(Timer().simulationStarted);
+        Assert.False(File.Exists(Path.Combine(saveFolder, "gameData3World1.dat")));
+        Assert.False(OnScreen("animation Sorcerer: Rise"));
+    }
+
+    [Fact]
+    public void ABlockOnTheStageLineStartsARoundThatClearsTheStage()
+    {
+        Host host = StartBuilding();
+        Play(host, "click Standard Button", "tap 960 540", "wait 1", "click Play Button", "wait 1");
+
+        Assert.True(File.Exists(Path.Combine(saveFolder, "gameData3World1.dat")));
+        Assert.True(OnScreen("animation Sorcerer: Rise"));
+        Assert.True(OnScreen("guitext Countdown: 5"));
+        Play(host, "wait 3");
+        Assert.True(OnScreen("guitext Countdown: 2"));
+
+        Play(host, "wait 8");
+
+        Assert.Equal(2, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.True(OnScreen("button Continue Button"));
+        GameObject block = Engine.SceneObjects().Last(o => o.name == "StandardBlock(Clone)");
+        Assert.Equal("Fixed Building Block", block.tag);
+        Assert.Equal(Color.black, block.GetComponentInChildren<SpriteRenderer>().color);
+    }
+}
