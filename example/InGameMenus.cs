@@ -115,7 +115,9 @@ public static class InGameMenus
         ButtonWithText("Outline Confirm Button", outline, "OK", logic.HandleOutlineButton);
 
         logic.videoOverlayScreen = Obj("Video Overlay", null, false);
-        Picture("Video Overlay Picture", logic.videoOverlayScreen, "Video Overlay").gameObject.AddComponent<BlinkingObject>();
+        Image overlay = Picture("Video Overlay Picture", logic.videoOverlayScreen, "Video Overlay");
+        overlay.gameObject.AddComponent<BlinkingObject>();
+        overlay.gameObject.AddComponent<Button>().onClick.AddListener(() => logic.ResumeButtonClicked(27));
         logic.worldClearedScreen = Notice("World Cleared Menu", logic, 28);
         Label("World Cleared Text", logic.worldClearedScreen.transform.GetChild(0).gameObject, "World cleared!");
 

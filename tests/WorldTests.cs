@@ -203,3 +203,4 @@ public class RoundTests : GameTest
         Assert.Equal(Color.black, block.GetComponentInChildren<SpriteRenderer>().color);
     }
 }
+
