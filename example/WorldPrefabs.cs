@@ -19,7 +19,7 @@ public static class WorldPrefabs
     /// <summary>Deco items and their DecorationBlock.blockType (the taps' rotate, flip and scale steps).</summary>
     private static readonly Dictionary<string, int> decorations = new Dictionary<string, int>
     {
-        { "Garland", 0 }, { "Banner", 2 }, { "Clock", 0 }, { "Small Flag", 2 }, { "Large Flag Pole", 2 }, { "Window", 0 },
+        { "Garland", 3 }, { "Banner", 2 }, { "Clock", 0 }, { "Small Flag", 2 }, { "Large Flag Pole", 2 }, { "Window", 0 },
         { "Tiled Window", 0 }, { "Tall Banner", 2 }, { "Door", 2 }, { "Big Flag", 2 }, { "Large Garland", 0 },
         { "Chain Of Lights", 0 }, { "Ivy", 3 }, { "Grass", 8 }, { "Branch", 9 }, { "Chimney", 0 }, { "Telescope", 10 },
         { "Fire", 0 }, { "Cloth", 2 }, { "Large Cloth", 2 }, { "Ornament", 8 }, { "Sphere Pole", 0 }, { "Thorns", 3 },

@@ -108,7 +108,7 @@ public static class WorldScene
         timer.countdown.GetComponent<GUIText>().enabled = false;
         timer.infoDisplay = Obj("Info Display");
         timer.infoDisplay.transform.position = new Vector3(0.5f, 0.95f, 0);
-        GuiText("Info Text", timer.infoDisplay, 0, 0, "");
+        timer.infoDisplay.AddComponent<GUIText>();
         Gui("Info Points Icon", timer.infoDisplay, -0.05f, 0, 0.03f, 0.05f, "Points");
         timer.runBasicTutorial = true;
         timer.topCameraBorderOffset = 200; // room above the first stages to zoom out into photo mode
@@ -225,7 +225,11 @@ public static class WorldScene
         master.masterMenuObjectList.AddRange(new[] { play, photo, undo, videoTips, menuLine });
 
         GameObject colorSpace = Gui("Color Space", null, 0.5f, 0.5f, 0.2f, 0.35f, "Color Space");
-        colorSpace.GetComponent<GUITexture>().texture = new Texture2D(256, 256) { name = "Color Space" };
+        // The colour field's art: red grows to the right, green upwards, blue to the left.
+        Texture2D field = new Texture2D(16, 16) { name = "Color Space" };
+        for (int x = 0; x < 16; x++)
+            for (int y = 0; y < 16; y++) field.SetPixel(x, y, new Color(x / 15f, y / 15f, 1 - x / 15f, 1));
+        colorSpace.GetComponent<GUITexture>().texture = field;
         GameObject colorSpaceBackground = Gui("Color Space Background", null, 0.5f, 0.5f, 0.22f, 0.38f, "Color Space Background");
         colorSpaceBackground.transform.position += new Vector3(0, 0, -1);
         ColorSpace picker = colorSpace.AddComponent<ColorSpace>();
@@ -262,7 +266,7 @@ public static class WorldScene
     {
         GameObject go = Gui(name, null, x, y, 0.06f, 0.1f, name);
         MenuButton menu = go.AddComponent<MenuButton>();
-        menu.menuOffsetY = 0.1f;
+        menu.menuOffsetY = 0.06f;
         menu.activeTexture = Texture(name + " Open");
         menu.inactiveTexture = Texture(name);
         menu.firstTutorialObject = Obj(name + " Tutorial Arrow", null, false);
@@ -283,7 +287,7 @@ public static class WorldScene
     /// <summary>A block button: GUITexture, BlinkingObject, child 0 its count (GUIText), child 1 its highlight (GUITexture).</summary>
     private static AdvancedBuildingBlockButton BlockButton(string name, string tag, MenuButton menu, GameObject prefab)
     {
-        GameObject go = Gui(name + " Button", null, menu.transform.position.x, -1, 0.06f, 0.1f, name);
+        GameObject go = Gui(name + " Button", null, menu.transform.position.x, -1, 0.06f, 0.09f, name);
         go.tag = tag;
         go.AddComponent<BlinkingObject>();
         GuiText(name + " Count", go, 0.02f, -0.03f, "");

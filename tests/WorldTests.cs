@@ -93,6 +93,37 @@ public class WorldTests : GameTest
     }
 
     [Fact]
+    public void ALimitedBlockTypeRunsOutAndItsButtonShowsIt()
+    {
+        Host host = StartBuilding();
+        Play(host, "click Half Block Button");
+        for (int i = 0; i < 10; i++) Play(host, "tap " + (200 + 350 * (i % 5)) + " " + (i < 5 ? 150 : 950), "wait 0.5");
+        Assert.True(OnScreen("guitext Half Block Count: 0"));
+        Assert.Equal(15, Blocks("HalfBlock").Length);
+
+        Play(host, "tap 1800 800", "wait 0.5");
+
+        Assert.Equal(15, Blocks("HalfBlock").Length);
+    }
+
+    [Fact]
+    public void TheBuildMenuPagesPastSevenButtonsInCreativeMode()
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Creative Mode Button",
+            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        Assert.True(OnScreen("guitexture Standard Button [Standard]"));
+        Assert.False(OnScreen("guitexture Large Double Pillar Button [Large Double Pillar]"));
+
+        Play(host, "click Menu Button Page Button", "wait 1");
+
+        Assert.False(OnScreen("guitexture Standard Button [Standard]"));
+        Assert.True(OnScreen("guitexture Large Double Pillar Button [Large Double Pillar]"));
+    }
+
+    [Fact]
     public void AResumedWorldRebuildsTheAutosavedTowerWithoutTheTutorial()
     {
         Host host = StartBuilding();
@@ -204,3 +235,60 @@ public class RoundTests : GameTest
     }
 }
 
+
+public class DecorationTests : GameTest
+{
+    private static Vector3 ScreenPoint(GameObject go)
+    {
+        return Camera.main.WorldToScreenPoint(go.transform.position);
+    }
+
+    /// <summary>Six cleared rounds in world 2, each with one block on the stage line, up to stage 7's deco milestone.</summary>
+    private Host ReachStageSeven()
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Story Mode Button",
+            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        for (int stage = 1; stage < 7; stage++)
+        {
+            Vector3 line = ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)"));
+            Play(host, "click Standard Button", "tap 960 " + (int)line.y, "wait 1", "click Play Button", "wait 12", "click Continue Button", "wait 2");
+            if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
+            if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
+        }
+        return host;
+    }
+
+    [Fact]
+    public void StageSevenUnlocksDecoItemsThatTurnOnTapsAndTheColourPickerThatColoursDraggedOverBlocks()
+    {
+        Host host = ReachStageSeven();
+        Assert.Equal(7, WorldDataHandler.worldDataHandler.currentStage);
+
+        Play(host, "click Garland Button", "tap 300 500", "wait 1");
+        GameObject garland = Engine.SceneObjects().Single(o => o.name == "Garland(Clone)");
+        Assert.Equal("New Decoration Block", garland.tag);
+        Vector3 at = ScreenPoint(garland);
+        Play(host, "tap " + (int)at.x + " " + (int)at.y, "wait 1");
+        Assert.Equal(335, garland.transform.eulerAngles.z, 1);
+        Play(host, "tap " + (int)at.x + " " + (int)at.y, "wait 1", "tap " + (int)at.x + " " + (int)at.y, "wait 1");
+        Assert.True(garland == null);
+
+        Play(host, "click Color Picker Button", "tap 1132 702", "wait 1");
+        TimerLogic timer = GameObject.Find("Scripts").GetComponent<TimerLogic>();
+        Assert.True(timer.chosenColor.r > 0.7f && timer.chosenColor.g > 0.7f && timer.chosenColor.b < 0.3f);
+        GameObject[] fixedBlocks = GameObject.FindGameObjectsWithTag("Fixed Building Block").Where(b => b.name == "HalfBlock(Clone)").ToArray();
+        Vector3 from = ScreenPoint(fixedBlocks[0]), to = ScreenPoint(fixedBlocks[1]);
+        Play(host, "drag " + (int)from.x + " " + (int)from.y + " " + (int)to.x + " " + (int)to.y);
+
+        Assert.Equal(timer.chosenColor, fixedBlocks[0].GetComponentInChildren<SpriteRenderer>().color);
+        Assert.Equal(timer.chosenColor, fixedBlocks[1].GetComponentInChildren<SpriteRenderer>().color);
+
+        int Coloured() { return GameObject.FindGameObjectsWithTag("Fixed Building Block").Count(b => b.GetComponentInChildren<SpriteRenderer>().color == timer.chosenColor); }
+        int coloured = Coloured();
+        Play(host, "click Undo Button", "wait 1");
+        Assert.Equal(coloured - 1, Coloured());
+    }
+}

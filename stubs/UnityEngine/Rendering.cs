@@ -38,6 +38,8 @@ namespace UnityEngine
             return pixels[y * width + x];
         }
 
+        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
+
         /// <summary>Reads the screen, which this engine leaves blank (black).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
