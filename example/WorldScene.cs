@@ -207,7 +207,8 @@ public static class WorldScene
         Gui("Undo Highlight", undo, 0, 0, 0.05f, 0.09f, "Undo Highlight").AddComponent<BlinkingObject>();
         GameObject counter = Gui("Creative Mode Counter Button", null, 0.72f, 0.92f, 0.05f, 0.09f, "Counter");
         counter.AddComponent<CreativeModeCounterButton>();
-        Gui("Counter Number", counter, 0, 0, 0.05f, 0.09f, "Counter Number");
+        Gui("Counter Highlight", counter, 0, 0, 0.05f, 0.09f, "Counter Highlight").AddComponent<BlinkingObject>();
+        Gui("Counter Number", counter, 0, 0, 0.03f, 0.06f, "Counter Number");
         GameObject videoTips = Gui("Video Tips Button", null, 0.96f, 0.6f, 0.05f, 0.09f, "Video Tips");
         videoTips.AddComponent<ResizableGUIObject>().initialPosition = videoTips.transform.position;
         videoTips.AddComponent<VideoTipsButton>();

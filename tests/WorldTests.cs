@@ -233,8 +233,26 @@ public class RoundTests : GameTest
         Assert.Equal("Fixed Building Block", block.tag);
         Assert.Equal(Color.black, block.GetComponentInChildren<SpriteRenderer>().color);
     }
-}
 
+    [Fact]
+    public void CreativeModesCounterButtonSetsTheCountdownAndTheClearedMenuShowsTheLevel()
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Creative Mode Button",
+            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        Play(host, "click Creative Mode Counter Button");
+        Assert.True(OnScreen("guitexture Counter Number [CreativeModeCounterNumber5]"));
+        Play(host, "click Creative Mode Counter Button", "click Standard Button", "tap 960 540", "wait 1", "click Play Button", "wait 1");
+        Assert.True(OnScreen("guitext Countdown: 4"));
+
+        Play(host, "wait 12");
+
+        Assert.True(OnScreen("text Cleared Slot 0: Level / 1"));
+        Assert.Equal(2, WorldDataHandler.worldDataHandler.currentStage);
+    }
+}
 
 public class DecorationTests : GameTest
 {
