@@ -14,9 +14,7 @@ public static class InGameMenus
         Buttons(logic.pauseMenu, ("Resume Button", () => logic.ResumeButtonClicked(0)), ("Reset Level Button", () => logic.ResetLevelButtonClicked(0)),
             ("Reset Chapter Button", () => logic.ResetChapterButtonClicked(0)), ("Reset World Button", () => logic.ResetWorldButtonClicked(0)),
             ("Save Button", () => logic.MainSaveButtonClicked(0)), ("Load Button", () => logic.MainLoadButtonClicked(0)),
-            ("Switch Chapter Button", () => logic.MainSwitchChapterButtonClicked(0)), ("Tips Button", () => logic.TipsButtonClicked(0)),
-            ("Example Button", () => logic.ExampleButtonClicked(0)), ("Info Button", () => logic.InfoButtonClicked(0)),
-            ("Shop Button", () => logic.ShopButtonClicked(0)), ("Main Menu Button", () => logic.MainMenuButtonClicked(0)));
+            ("Switch Chapter Button", () => logic.MainSwitchChapterButtonClicked(0)), ("Main Menu Button", () => logic.MainMenuButtonClicked(0)));
 
         // Stage cleared: children 0-2 the "+N" rows, 3 the background, 4 the Look button.
         logic.stageClearedMenu = Obj("Stage Cleared Menu", null, false);
@@ -36,7 +34,8 @@ public static class InGameMenus
         logic.stageFailedMenu = Menu("Stage Failed Menu", "Stage failed", 7);
         ButtonWithText("Failed Look Button", logic.stageFailedMenu, "Look", logic.LookButtonClicked);
         Buttons(logic.stageFailedMenu, ("Retry Button", () => logic.RetryButtonClicked(2)), ("Failed Reset Level Button", () => logic.ResetLevelButtonClicked(2)),
-            ("Failed Tips Button", () => logic.TipsButtonClicked(2)), ("Failed Main Menu Button", () => logic.MainMenuButtonClicked(2)));
+            ("Failed Tips Button", () => logic.TipsButtonClicked(2)), ("Failed Example Button", () => logic.ExampleButtonClicked(2)),
+            ("Failed Main Menu Button", () => logic.MainMenuButtonClicked(2)));
 
         logic.skipMenu = Menu("Skip Menu", "Skip the tutorial?", 0);
         Buttons(logic.skipMenu, ("Skip Yes Button", () => logic.SkipButtonClicked(3)), ("Skip No Button", () => logic.ResumeButtonClicked(3)));
@@ -78,7 +77,8 @@ public static class InGameMenus
             int c = chapter;
             ButtonWithText("Chapter " + chapter + " Button", chapters, "Chapter " + chapter, () => logic.SimpleSwitchChapterButtonClicked(c));
         }
-        Buttons(logic.chapterSwitchMenu, ("Chapter Switch Close Button", () => logic.AbortLevelSwitchButtonClicked(16)));
+        Buttons(logic.chapterSwitchMenu, ("Chapter Switch Close Button", () => logic.AbortLevelSwitchButtonClicked(16)),
+            ("Shop Button", () => logic.ShopButtonClicked(16)));
 
         logic.tipsMenu = PagedMenu("Tips Menu", () => logic.IterateTipsButton(false), () => logic.IterateTipsButton(true), () => logic.ResumeButtonClicked(17));
         logic.dangerScreen = Notice("Danger Menu", logic, 18);
@@ -104,7 +104,8 @@ public static class InGameMenus
 
         logic.exampleMenu = PagedMenu("Example Menu", () => logic.IterateExampleButton(false), () => logic.IterateExampleButton(true), () => logic.ResumeButtonClicked(24));
         logic.tutorialCompletedMenu = Menu("Tutorial Completed Menu", "Tutorial completed!", 0);
-        Buttons(logic.tutorialCompletedMenu, ("Tutorial Completed Close Button", () => logic.ResumeButtonClicked(25)));
+        Buttons(logic.tutorialCompletedMenu, ("Tutorial Completed Close Button", () => logic.ResumeButtonClicked(25)),
+            ("Tutorial Completed Example Button", () => logic.ExampleButtonClicked(25)));
 
         logic.outlineMenu = Obj("Outline Menu", null, false);
         GameObject outline = Obj("Outline Background", logic.outlineMenu);
