@@ -111,6 +111,7 @@ public static class WorldScene
         timer.infoDisplay.AddComponent<GUIText>();
         Gui("Info Points Icon", timer.infoDisplay, -0.05f, 0, 0.03f, 0.05f, "Points");
         timer.runBasicTutorial = true;
+        timer.deleteBlocksOverBorder = true;
         timer.topCameraBorderOffset = 200; // room above the first stages to zoom out into photo mode
         timer.firstTutorialObject = Obj("First Tutorial Arrow", null, false);
         timer.firstTutorialObject.AddComponent<TutorialTouch>();
@@ -241,8 +242,9 @@ public static class WorldScene
             bool bonus = tag.Contains("Bonus");
             AdvancedBuildingBlockButton button = BlockButton(name, tag, bonus ? bonusMenu : blockMenu, WorldPrefabs.Block(prefab));
             button.isNeededBlockButton = tag.Contains("Needed");
-            if (name == "Standard" || name == "Half Block")
-                button.unlocked = button.usedAfterUnlock = true;
+            // Building blocks and roofs are unlocked from the start: the stages' limits decide which show.
+            button.unlocked = !bonus;
+            button.usedAfterUnlock = name == "Standard" || name == "Half Block";
             button.standardButton = name == "Standard";
             if (bonus) timer.allBonusItemButtonsList.Add(button);
         }

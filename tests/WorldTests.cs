@@ -254,28 +254,13 @@ public class RoundTests : GameTest
     }
 }
 
-public class DecorationTests : GameTest
+public class DecorationTests : WorldTest
 {
-    private static Vector3 ScreenPoint(GameObject go)
-    {
-        return Camera.main.WorldToScreenPoint(go.transform.position);
-    }
-
     /// <summary>Six cleared rounds in world 2, each with one block on the stage line, up to stage 7's deco milestone.</summary>
     private Host ReachStageSeven()
     {
-        Host host = Launch();
-        Play(host, "click Play Button", "click Intro Picture");
-        host = Launch();
-        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Story Mode Button",
-            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
-        for (int stage = 1; stage < 7; stage++)
-        {
-            Vector3 line = ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)"));
-            Play(host, "click Standard Button", "tap 960 " + (int)line.y, "wait 1", "click Play Button", "wait 12", "click Continue Button", "wait 2");
-            if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
-            if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
-        }
+        Host host = StartBuilding();
+        for (int stage = 1; stage < 7; stage++) ClearRound(host);
         return host;
     }
 

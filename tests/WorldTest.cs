@@ -1,0 +1,62 @@
+using System.Linq;
+using UnityEngine;
+
+/// <summary>A new user's way into world 2 (scene 2): the intro once, then world 2 in story or creative mode.</summary>
+public abstract class WorldTest : GameTest
+{
+    protected Host StartWorld(string mode = "Story")
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click " + mode + " Mode Button",
+            "wait 1", "click Video Close Button");
+        return host;
+    }
+
+    /// <summary>The world with its basic tutorial skipped, so every tap builds.</summary>
+    protected Host StartBuilding(string mode = "Story")
+    {
+        Host host = StartWorld(mode);
+        Play(host, "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        return host;
+    }
+
+    protected static Vector3 ScreenPoint(GameObject go)
+    {
+        return Camera.main.WorldToScreenPoint(go.transform.position);
+    }
+
+    protected static GameObject[] Blocks(string name)
+    {
+        return Engine.SceneObjects().Where(o => o.name == name + "(Clone)").ToArray();
+    }
+
+    protected static TimerLogic Timer()
+    {
+        return GameObject.Find("Scripts").GetComponent<TimerLogic>();
+    }
+
+    /// <summary>A Standard block and every roof the stage needs on the stage line, then Play.</summary>
+    protected static void BuildToTheLineAndPlay(Host host)
+    {
+        int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+        Play(host, "click Standard Button", "tap 960 " + line, "wait 1");
+        foreach (AdvancedBuildingBlockButton roof in GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>().buttonList
+            .Where(b => b.inMenu && b.tag.Contains("Needed") && b.blocksLeft > 0).ToList())
+        {
+            for (int page = 0; page < 3 && !roof.GetComponent<GUITexture>().enabled; page++) Play(host, "click Menu Button Page Button", "wait 1");
+            Play(host, "click " + roof.name, "tap 1400 " + line, "wait 1");
+        }
+        Play(host, "click Play Button");
+    }
+
+    /// <summary>One cleared round, its menu and the notices after it closed.</summary>
+    protected static void ClearRound(Host host)
+    {
+        BuildToTheLineAndPlay(host);
+        Play(host, "wait 12", "click Continue Button", "wait 2");
+        if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
+        if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
+    }
+}
