@@ -109,3 +109,60 @@ public class InGameMenuTests : GameTest
         Assert.True(OnScreen("button Cleared Save Button"));
     }
 }
+
+public class FailedRoundTests : WorldTest
+{
+    /// <summary>Stage 3 hands out a roof; placed high above the line it fails the round.</summary>
+    private Host FailWithARoofTooHigh()
+    {
+        Host host = StartBuilding();
+        ClearRound(host);
+        ClearRound(host);
+        int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+        Play(host, "click Standard Button", "tap 960 " + line, "wait 1", "click Medium Roof Button", "tap 1400 " + (line + 250), "wait 1",
+            "click Play Button", "wait 12");
+        return host;
+    }
+
+    [Fact]
+    public void ARoofAboveTheLineFailsTheRoundWithItsReasonAndTheFailedSound()
+    {
+        FailWithARoofTooHigh();
+
+        Assert.Equal(3, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.True(OnScreen("text Stage Failed Menu Title: roof placed too high!"));
+        Assert.True(GameObject.Find("Sound Logic").GetComponent<SoundLogic>().levelFailedSource.isPlaying);
+        Assert.Empty(Blocks("LimitedMediumRoofNeeded"));
+    }
+
+    [Fact]
+    public void TipsAndTheExampleFromTheFailedMenuPageAndReturnToIt()
+    {
+        Host host = FailWithARoofTooHigh();
+        Play(host, "click Failed Tips Button");
+        Assert.True(OnScreen("image Tips Menu Picture [Tip01]"));
+        Play(host, "click Tips Menu Next Button");
+        Assert.True(OnScreen("image Tips Menu Picture [Tip02]"));
+        Play(host, "click Tips Menu Close Button");
+        Assert.True(OnScreen("button Retry Button"));
+
+        Play(host, "click Failed Example Button");
+        Assert.True(OnScreen("image Example Menu Picture [Example1]"));
+        Play(host, "click Example Menu Previous Button");
+        Assert.True(OnScreen("image Example Menu Picture [Example29]"));
+        Play(host, "click Example Menu Close Button");
+        Assert.True(OnScreen("button Retry Button"));
+    }
+
+    [Fact]
+    public void RetryRebuildsTheTowerAsItStoodBeforeTheRound()
+    {
+        Host host = FailWithARoofTooHigh();
+        Assert.Empty(Blocks("LimitedMediumRoofNeeded"));
+
+        Play(host, "click Retry Button", "wait 2");
+
+        Assert.Single(Blocks("LimitedMediumRoofNeeded"));
+        Assert.False(OnScreen("button Retry Button"));
+    }
+}
