@@ -133,11 +133,11 @@ public static class WorldPrefabs
         GhostObjects.Add(ghost);
         GhostObjects.Add(Zone("RemovableZone", 8, 6));
         GhostObjects.Add(Zone("RemovableZoneLarge", 12, 8));
-        GhostObjects.Add(Forbidden("ForbiddenCrane", 6, 30));
-        GhostObjects.Add(Forbidden("ForbiddenPowerPlant", 10, 20));
-        GhostObjects.Add(Forbidden("ForbiddenTip", 2, 6));
-        GhostObjects.Add(Forbidden("ForbiddenUpperBorder", 8, 4));
-        GhostObjects.Add(Forbidden("ForbiddenPillar", 2, 10));
+        GhostObjects.Add(Forbidden("ForbiddenCrane", 2, 6));
+        GhostObjects.Add(Forbidden("ForbiddenPowerPlant", 3, 4));
+        GhostObjects.Add(Forbidden("ForbiddenTip", 1, 2));
+        GhostObjects.Add(Forbidden("ForbiddenUpperBorder", 3, 1.5f));
+        GhostObjects.Add(Forbidden("ForbiddenPillar", 1, 4));
 
         ShootingStar = Hazard("ShootingStar", 1, false);
         ShootingStar.AddComponent<ShootingStar>();

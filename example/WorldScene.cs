@@ -167,8 +167,8 @@ public static class WorldScene
         master.firstTutorialObject = Obj("Master Menu Tutorial Arrow", null, false);
         timer.masterMenuButton = master;
 
-        MenuButton blockMenu = ChildMenu("Menu Button", 0.04f, 0.8f);
-        MenuButton bonusMenu = ChildMenu("Bonus Menu Button", 0.11f, 0.8f);
+        MenuButton blockMenu = ChildMenu("Menu Button", 0.04f, 0.84f);
+        MenuButton bonusMenu = ChildMenu("Bonus Menu Button", 0.11f, 0.84f);
         master.menuButtonGameObject = blockMenu.gameObject;
         master.bonusMenuButtonGameObject = bonusMenu.gameObject;
 
@@ -267,9 +267,9 @@ public static class WorldScene
 
     private static MenuButton ChildMenu(string name, float x, float y)
     {
-        GameObject go = Gui(name, null, x, y, 0.06f, 0.1f, name);
+        GameObject go = Gui(name, null, x, y, 0.06f, 0.08f, name);
         MenuButton menu = go.AddComponent<MenuButton>();
-        menu.menuOffsetY = 0.06f;
+        menu.menuOffsetY = 0.05f;
         menu.activeTexture = Texture(name + " Open");
         menu.inactiveTexture = Texture(name);
         menu.firstTutorialObject = Obj(name + " Tutorial Arrow", null, false);
@@ -290,7 +290,7 @@ public static class WorldScene
     /// <summary>A block button: GUITexture, BlinkingObject, child 0 its count (GUIText), child 1 its highlight (GUITexture).</summary>
     private static AdvancedBuildingBlockButton BlockButton(string name, string tag, MenuButton menu, GameObject prefab)
     {
-        GameObject go = Gui(name + " Button", null, menu.transform.position.x, -1, 0.06f, 0.09f, name);
+        GameObject go = Gui(name + " Button", null, menu.transform.position.x, -1, 0.06f, 0.08f, name);
         go.tag = tag;
         go.AddComponent<BlinkingObject>();
         GuiText(name + " Count", go, 0.02f, -0.03f, "");

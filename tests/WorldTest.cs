@@ -46,7 +46,10 @@ public abstract class WorldTest : GameTest
             .Where(b => b.inMenu && b.tag.Contains("Needed") && b.blocksLeft > 0).ToList())
         {
             for (int page = 0; page < 3 && !roof.GetComponent<GUITexture>().enabled; page++) Play(host, "click Menu Button Page Button", "wait 1");
-            Play(host, "click " + roof.name, "tap 1400 " + line, "wait 1");
+            Play(host, "click " + roof.name);
+            // Obstacles may stand on the line: the roof goes where it stays.
+            foreach (int x in new[] { 1400, 600, 1700, 300 })
+                if (roof.blocksLeft > 0) Play(host, "tap " + x + " " + line, "wait 1");
         }
         Play(host, "click Play Button");
     }
@@ -58,5 +61,6 @@ public abstract class WorldTest : GameTest
         Play(host, "wait 12", "click Continue Button", "wait 2");
         if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
         if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
+        if (OnScreen("button Rating Maybe Button")) Play(host, "click Rating Maybe Button", "wait 1");
     }
 }

@@ -97,7 +97,7 @@ public class WorldTests : GameTest
     {
         Host host = StartBuilding();
         Play(host, "click Half Block Button");
-        for (int i = 0; i < 10; i++) Play(host, "tap " + (200 + 350 * (i % 5)) + " " + (i < 5 ? 150 : 950), "wait 0.5");
+        for (int i = 0; i < 10; i++) Play(host, "tap " + (350 + 300 * (i % 5)) + " " + (i < 5 ? 150 : 950), "wait 0.5");
         Assert.True(OnScreen("guitext Half Block Count: 0"));
         Assert.Equal(15, Blocks("HalfBlock").Length);
 
