@@ -85,15 +85,17 @@ namespace UnityEngine
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
                 body.transform.position += (Vector3)(v * Time.fixedDeltaTime);
             }
-            List<Collider2D> colliders = Engine.LiveComponents<Collider2D>().Where(c => c.enabled).ToList();
+            // Sweep along x: each collider's bounds and body are read once, in the order the colliders were made.
+            var colliders = Engine.LiveComponents<Collider2D>().Where(c => c.enabled)
+                .Select((c, index) => (collider: c, index, bounds: c.bounds, body: c.attachedRigidbody)).OrderBy(e => e.bounds.min.x).ToList();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Count && colliders[j].bounds.min.x <= colliders[i].bounds.max.x; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
-                    if (bodyA == bodyB || (bodyA == null && bodyB == null)) continue;
-                    if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
+                    var first = colliders[i].index < colliders[j].index ? colliders[i] : colliders[j];
+                    var second = colliders[i].index < colliders[j].index ? colliders[j] : colliders[i];
+                    if (first.body == second.body || (first.body == null && second.body == null)) continue;
+                    if (first.bounds.Intersects(second.bounds)) now.Add((first.collider, second.collider));
                 }
             foreach ((Collider2D a, Collider2D b) in now.Where(p => !touching.Contains(p)).ToList()) Contact(a, b, "Enter");
             foreach ((Collider2D a, Collider2D b) in touching.Where(p => !now.Contains(p)).ToList())
