@@ -85,8 +85,9 @@ public static class WorldScene
         timer.graphicsLevelLowContainer = Obj("Low Graphics");
         GameObject windArea = Obj("Wind Area", timer.graphicsLevelHighContainer);
         windArea.AddComponent<WindArea>();
-        Obj("Wind Area Sprite", windArea).AddComponent<SpriteRenderer>().sprite = SizedArt("Wind", 40, 200);
-        windArea.AddComponent<BoxCollider2D>().size = new Vector2(40, 200);
+        Obj("Wind Area Sprite", windArea).AddComponent<SpriteRenderer>().sprite = SizedArt("Wind", 20, 1100);
+        windArea.transform.position = new Vector3(-76, 500, 0); // the windy second chapter's corridor
+        windArea.AddComponent<BoxCollider2D>().size = new Vector2(20, 1100);
         windArea.GetComponent<BoxCollider2D>().isTrigger = true;
         timer.windAreaList.Add(windArea);
         if (world == 1)

@@ -41,15 +41,29 @@ public abstract class WorldTest : GameTest
     protected static void BuildToTheLineAndPlay(Host host)
     {
         int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
-        Play(host, "click Standard Button", "tap 960 " + line, "wait 1");
+        // A tap on an outlined block or a removable zone offers to delete it: that offer is declined.
+        void Tap(int x)
+        {
+            Play(host, "tap " + x + " " + line, "wait 1");
+            if (OnScreen("button Outline Cancel Button")) Play(host, "click Outline Cancel Button", "wait 1");
+        }
+        if (!GameObject.Find("Standard Button").GetComponent<GUITexture>().enabled) Play(host, "click Master Menu Button", "wait 1");
+        Play(host, "click Standard Button");
+        Tap(960);
         foreach (AdvancedBuildingBlockButton roof in GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>().buttonList
             .Where(b => b.inMenu && b.tag.Contains("Needed") && b.blocksLeft > 0).ToList())
         {
+            if (!roof.GetComponent<GUITexture>().enabled) Play(host, "click Menu Button", "wait 1", "click Menu Button", "wait 1");
             for (int page = 0; page < 3 && !roof.GetComponent<GUITexture>().enabled; page++) Play(host, "click Menu Button Page Button", "wait 1");
             Play(host, "click " + roof.name);
-            // Obstacles may stand on the line: the roof goes where it stays.
-            foreach (int x in new[] { 1400, 600, 1700, 300 })
-                if (roof.blocksLeft > 0) Play(host, "tap " + x + " " + line, "wait 1");
+            // Obstacles may stand on the line: the roof goes where none of them is.
+            Vector3 size = roof.blockPrefab.GetComponent<BoxCollider2D>().size;
+            Bounds[] obstacles = GameObject.FindGameObjectsWithTag("Forbidden Zone").Select(o => o.GetComponent<Collider2D>().bounds).ToArray();
+            for (int x = 1700; x > 300 && roof.blocksLeft > 0; x -= 40)
+            {
+                Vector3 at = Camera.main.ScreenToWorldPoint(new Vector3(x, line, 0));
+                if (!obstacles.Any(o => o.Intersects(new Bounds(new Vector3(at.x, at.y, o.center.z), size + Vector3.one)))) Tap(x);
+            }
         }
         Play(host, "click Play Button");
     }
@@ -57,6 +71,7 @@ public abstract class WorldTest : GameTest
     /// <summary>One cleared round, its menu and the notices after it closed.</summary>
     protected static void ClearRound(Host host)
     {
+        int stage = WorldDataHandler.worldDataHandler.currentStage;
         BuildToTheLineAndPlay(host);
         Play(host, "wait 12", "click Continue Button", "wait 2");
         if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");

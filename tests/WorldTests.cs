@@ -260,7 +260,7 @@ public class DecorationTests : WorldTest
     private Host ReachStageSeven()
     {
         Host host = StartBuilding();
-        for (int stage = 1; stage < 7; stage++) ClearRound(host);
+        for (int round = 0; round < 12 && WorldDataHandler.worldDataHandler.currentStage < 7; round++) ClearRound(host);
         return host;
     }
 

@@ -40,7 +40,7 @@ namespace UnityEngine
         {
             objects.Clear(); coroutines.Clear(); destroys.Clear(); sceneBuilders.Clear(); assets.Clear(); Errors.Clear();
             scaledTime = realTime = fixedAccumulator = 0; frameCount = 0; loading = 0; pendingScene = -1;
-            ActiveScene = -1; QuitRequested = false; Time.timeScale = 1; Input.Clear(); Physics2D.Clear();
+            ActiveScene = -1; QuitRequested = false; Time.timeScale = 1; Input.Clear(); Physics2D.Clear(); Random.InitState(0);
         }
 
         public static void RegisterScene(int buildIndex, Action builder) { sceneBuilders[buildIndex] = builder; }

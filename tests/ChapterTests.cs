@@ -1,0 +1,72 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ChapterTests : WorldTest
+{
+    /// <summary>World 2 played through cleared rounds up to stage 20, the first chapter's last.</summary>
+    private Host ReachStageTwenty()
+    {
+        Host host = StartBuilding();
+        for (int round = 0; round < 30 && WorldDataHandler.worldDataHandler.currentStage < 20; round++) ClearRound(host);
+        return host;
+    }
+
+    /// <summary>Stage 20 cleared, the chapter choice taken: chapter 2 opens at stage 21.</summary>
+    private Host EnterChapterTwo()
+    {
+        Host host = ReachStageTwenty();
+        BuildToTheLineAndPlay(host);
+        Play(host, "wait 12", "click Continue Button", "wait 2", "click Next Chapter Button", "wait 2");
+        return host;
+    }
+
+    [Fact]
+    public void ClearingTheChaptersLastStageOffersTheNextChapterWhichOpensWithItsDangerAndHeadline()
+    {
+        Host host = ReachStageTwenty();
+        Assert.Equal(20, WorldDataHandler.worldDataHandler.currentStage);
+        BuildToTheLineAndPlay(host);
+        Play(host, "wait 12", "click Continue Button", "wait 2");
+        Assert.True(OnScreen("text Chapter Choice Text: A new chapter awaits."));
+
+        Play(host, "click Next Chapter Button", "wait 2");
+
+        Assert.Equal(2, WorldDataHandler.worldDataHandler.currentChapter);
+        Assert.NotEmpty(WorldDataHandler.worldDataHandler.chapter1BuildingBlocksString);
+        Play(host, "click Danger Menu Close Button");
+        Assert.True(OnScreen("guitexture Danger Display [Wind]"));
+        Assert.True(OnScreen("text Chapter Headline Title: Chapter Two"));
+    }
+
+    [Fact]
+    public void TheChapterSwitchMenuGoesBackToAReachedChapterAndRebuildsItsTower()
+    {
+        Host host = EnterChapterTwo();
+        Play(host, "click Danger Menu Close Button", "wait 1");
+        int chapterTwoBlocks = Blocks("StandardBlock").Length;
+        Play(host, "key escape", "click Switch Chapter Button", "wait 1");
+        Assert.True(GameObject.Find("Chapter 2 Button").GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.False(GameObject.Find("Chapter 3 Button").GetComponent<UnityEngine.UI.Button>().interactable);
+
+        Play(host, "click Chapter 1 Button");
+
+        Assert.Equal(1, WorldDataHandler.worldDataHandler.currentChapter);
+        Assert.True(Blocks("StandardBlock").Length > chapterTwoBlocks);
+        Assert.True(OnScreen("text Chapter Headline Title: Chapter One"));
+    }
+
+    [Fact]
+    public void TheWindOfStageTwentyOnePushesTheBlocksDuringTheCountdown()
+    {
+        Host host = EnterChapterTwo();
+        Play(host, "click Danger Menu Close Button", "wait 1");
+        BuildToTheLineAndPlay(host);
+        GameObject block = Blocks("StandardBlock").Last();
+        float x = block.transform.position.x;
+
+        Play(host, "wait 4");
+
+        Assert.True(block.transform.position.x > x);
+    }
+}
