@@ -8,7 +8,7 @@ using static SceneKit;
 
 public static class InGameMenus
 {
-    public static void Build(InGameMenuLogic logic, int world)
+    public static void Build(InGameMenuLogic logic, int world, GameObject screenshotHolder)
     {
         logic.pauseMenu = Menu("Pause Menu", "Paused", 0);
         Buttons(logic.pauseMenu, ("Resume Button", () => logic.ResumeButtonClicked(0)), ("Reset Level Button", () => logic.ResetLevelButtonClicked(0)),
@@ -63,9 +63,16 @@ public static class InGameMenus
         Buttons(logic.loadingMenu, ("Load Close Button", () => logic.ResumeButtonClicked(12)));
         Buttons(logic.savegameMenu, ("Save Close Button", () => logic.ResumeButtonClicked(13)));
 
-        logic.screenshotScreen = Menu("Screenshot Menu", "Your picture", 6);
-        Buttons(logic.screenshotScreen, ("Screenshot Save Button", logic.ScreenshotSaveButton), ("Screenshot Share Button", logic.ScreenshotShareButton),
-            ("Gallery Button", logic.ScreenshotGalleryButtonClicked), ("Screenshot Close Button", () => logic.ResumeButtonClicked(14)));
+        // Screenshot menu background: 0 title, 1 the picture, 2 where it is stored, 3 save, 4 the first picture's hint, 5 saved.
+        logic.screenshotScreen = Menu("Screenshot Menu", "Your picture", 0);
+        GameObject shot = logic.screenshotScreen.transform.GetChild(0).gameObject;
+        screenshotHolder.transform.SetParent(shot.transform, false);
+        Label("Storage Path Text", shot, "").gameObject.AddComponent<DisplayStoragePathText>();
+        ButtonWithText("Screenshot Save Button", shot, "Save", logic.ScreenshotSaveButton);
+        Label("First Screenshot Hint", shot, "Save or share your picture.");
+        Label("Screenshot Saved Text", shot, "Saved to the gallery.", false);
+        Buttons(logic.screenshotScreen, ("Screenshot Share Button", logic.ScreenshotShareButton), ("Gallery Button", logic.ScreenshotGalleryButtonClicked),
+            ("Screenshot Close Button", () => logic.ResumeButtonClicked(14)));
 
         logic.choiceMenu = Menu("Chapter Choice Menu", "", 6);
         Label("Chapter Choice Text", logic.choiceMenu.transform.GetChild(0).GetChild(0).gameObject, "A new chapter awaits.");

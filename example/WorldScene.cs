@@ -154,11 +154,12 @@ public static class WorldScene
         creation.inactiveColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         creation.activeColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-        BuildButtons(timer, creation);
-        InGameMenus.Build(menus, world);
+        GameObject screenshotHolder = BuildButtons(timer, creation);
+        InGameMenus.Build(menus, world, screenshotHolder);
     }
 
-    private static void BuildButtons(TimerLogic timer, ObjectCreationLogic creation)
+    /// <summary>The GUI buttons; returns the picture the photo buttons show their screenshot in.</summary>
+    private static GameObject BuildButtons(TimerLogic timer, ObjectCreationLogic creation)
     {
         GameObject masterMenu = Gui("Master Menu Button", null, 0.04f, 0.92f, 0.06f, 0.1f, "Master Menu");
         MasterMenuButton master = masterMenu.AddComponent<MasterMenuButton>();
@@ -179,10 +180,12 @@ public static class WorldScene
         GameObject photo = Gui("Photo Button", null, 0.92f, 0.3f, 0.06f, 0.1f, "Photo");
         PhotoButton photoButton = photo.AddComponent<PhotoButton>();
         photoButton.firstTutorialObject = Obj("Photo Tutorial Arrow", null, false);
-        photoButton.secondTutorialObject = Obj("Photo Tutorial Text", null, false);
+        photoButton.secondTutorialObject = Label("Photo Tutorial Text", null, "Your first picture: save or share it!", false).gameObject;
         GameObject masterPhoto = Gui("Master Photo Button", null, 0.92f, 0.1f, 0.08f, 0.14f, "Camera");
         PhotoButton masterPhotoButton = masterPhoto.AddComponent<PhotoButton>();
-        GameObject holder = Obj("Screenshot Holder");
+        masterPhotoButton.firstTutorialObject = photoButton.firstTutorialObject;
+        masterPhotoButton.secondTutorialObject = photoButton.secondTutorialObject;
+        GameObject holder = Obj("Screenshot Picture");
         holder.AddComponent<RawImage>();
         photoButton.screenshotHolder = holder;
         masterPhotoButton.screenshotHolder = holder;
@@ -264,6 +267,7 @@ public static class WorldScene
             timer.allDecoItemButtonsList.Add(BlockButton(deco, "Deco Item Button", bonusMenu, WorldPrefabs.Decoration(deco)));
         colorSpace.SetActive(false);
         colorSpaceBackground.SetActive(false);
+        return holder;
     }
 
     private static MenuButton ChildMenu(string name, float x, float y)
