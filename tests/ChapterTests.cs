@@ -69,4 +69,21 @@ public class ChapterTests : WorldTest
 
         Assert.True(block.transform.position.x > x);
     }
+
+    [Fact]
+    public void InPhotoModeTheTowerButtonsBuildAndRemoveAReachedChaptersTower()
+    {
+        Host host = EnterChapterTwo();
+        Play(host, "click Danger Menu Close Button", "wait 1", "pinch 1800 100", "pinch 1800 100", "pinch 1800 100", "click Master Photo Load Button", "wait 1");
+        if (OnScreen("button Photo Load Screen Close Button")) Play(host, "click Photo Load Screen Close Button", "wait 1");
+        Assert.True(OnScreen("guitexture Chapter 1 Tower Button [Chapter 1]"));
+        int chapterTwoBlocks = Blocks("StandardBlock").Length;
+
+        Play(host, "click Chapter 1 Tower Button", "wait 2");
+        Assert.True(Blocks("StandardBlock").Length > chapterTwoBlocks);
+        Play(host, "click Chapter 3 Tower Button", "click Chapter 1 Tower Button", "wait 2");
+
+        Assert.Equal(chapterTwoBlocks, Blocks("StandardBlock").Length);
+        Assert.Equal(new Color(0.2f, 0.2f, 0.2f, 0.5f), GameObject.Find("Chapter 3 Tower Button").GetComponent<GUITexture>().color);
+    }
 }
