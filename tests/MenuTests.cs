@@ -166,3 +166,66 @@ public class FailedRoundTests : WorldTest
         Assert.False(OnScreen("button Retry Button"));
     }
 }
+
+public class OutlineTests : WorldTest
+{
+    [Fact]
+    public void ATappedGhostOutlineIsOfferedForPointsItCannotYetAffordAndCancelKeepsIt()
+    {
+        Host host = ReachStageSeven();
+        GameObject ghost = WorldDataHandler.worldDataHandler.ghostObjectList.Where(g => g != null && g.GetComponent<GhostBlock>() != null)
+            .First(g => { Vector3 p = ScreenPoint(g); return p.x > 300 && p.x < 1600 && p.y > 150 && p.y < 900; });
+        Vector3 at = ScreenPoint(ghost);
+        int points = WorldDataHandler.worldDataHandler.worldPoints;
+
+        Play(host, "tap " + (int)at.x + " " + (int)at.y, "wait 1");
+
+        Assert.True(OnScreen("text Outline Question: Buy?"));
+        Assert.True(OnScreen("text Outline Cost: -3000"));
+        Assert.False(GameObject.Find("Outline Confirm Button").GetComponent<UnityEngine.UI.Button>().interactable);
+        Play(host, "click Outline Cancel Button", "wait 1");
+        Assert.False(OnScreen("text Outline Question: Buy?"));
+        Assert.True(ghost != null);
+        Assert.Equal(points, WorldDataHandler.worldDataHandler.worldPoints);
+    }
+}
+
+public class RatingAndResetTests : WorldTest
+{
+    [Fact]
+    public void StageFifteenAsksForARatingAndYesTwiceOpensTheStorePage()
+    {
+        Host host = StartBuilding();
+        for (int round = 0; round < 20 && WorldDataHandler.worldDataHandler.currentStage < 14; round++) ClearRound(host);
+        BuildToTheLineAndPlay(host);
+        Play(host, "wait 12", "click Continue Button", "wait 2");
+        if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
+        if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
+        Assert.True(OnScreen("text Rating Question: Do you enjoy the game?"));
+
+        Play(host, "click Rating Yes Button");
+        Assert.Equal(2, ConsistentDataHandler.consistentDataHandler.ratingQuestionState);
+        Assert.True(OnScreen("text Rating Yes Button Label: Yes"));
+        Play(host, "click Rating Yes Button");
+
+        Assert.Equal(3, ConsistentDataHandler.consistentDataHandler.ratingQuestionState);
+        Assert.Contains(Output.ToString().Split('\n'), line => line.StartsWith("OpenURL "));
+        Assert.False(OnScreen("button Rating Yes Button"));
+    }
+
+    [Fact]
+    public void ResetWorldStartsTheWorldOverFromItsDefaultSave()
+    {
+        Host host = StartBuilding();
+        Play(host, "click Standard Button", "tap 1100 700", "wait 1");
+        Assert.Equal(6, Blocks("StandardBlock").Length);
+        Vector3 placed = Blocks("StandardBlock").Last().transform.position;
+
+        Play(host, "key escape", "click Reset World Button", "wait 2");
+
+        Assert.Equal(5, Blocks("StandardBlock").Length);
+        Assert.DoesNotContain(Blocks("StandardBlock"), block => block.transform.position == placed);
+        Assert.Equal(1, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.Equal(File.ReadAllBytes(System.IO.Path.Combine(saveFolder, "gameData1World1.dat")), File.ReadAllBytes(System.IO.Path.Combine(saveFolder, "autoSaveV2World1.dat")));
+    }
+}

@@ -78,4 +78,12 @@ public abstract class WorldTest : GameTest
         if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
         if (OnScreen("button Rating Maybe Button")) Play(host, "click Rating Maybe Button", "wait 1");
     }
+
+    /// <summary>Cleared rounds in world 2, each with a block on the stage line, up to stage 7's deco milestone.</summary>
+    protected Host ReachStageSeven()
+    {
+        Host host = StartBuilding();
+        for (int round = 0; round < 12 && WorldDataHandler.worldDataHandler.currentStage < 7; round++) ClearRound(host);
+        return host;
+    }
 }

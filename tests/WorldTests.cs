@@ -256,14 +256,6 @@ public class RoundTests : GameTest
 
 public class DecorationTests : WorldTest
 {
-    /// <summary>Six cleared rounds in world 2, each with one block on the stage line, up to stage 7's deco milestone.</summary>
-    private Host ReachStageSeven()
-    {
-        Host host = StartBuilding();
-        for (int round = 0; round < 12 && WorldDataHandler.worldDataHandler.currentStage < 7; round++) ClearRound(host);
-        return host;
-    }
-
     [Fact]
     public void StageSevenUnlocksDecoItemsThatTurnOnTapsAndTheColourPickerThatColoursDraggedOverBlocks()
     {
