@@ -86,4 +86,21 @@ public class ChapterTests : WorldTest
         Assert.Equal(chapterTwoBlocks, Blocks("StandardBlock").Length);
         Assert.Equal(new Color(0.2f, 0.2f, 0.2f, 0.5f), GameObject.Find("Chapter 3 Tower Button").GetComponent<GUITexture>().color);
     }
+
+    [Fact]
+    public void ReachingChapterTwoUnlocksItsAchievementAndTheWorldsPointsReachTheLeaderboardAfterSignIn()
+    {
+        Host host = EnterChapterTwo();
+        Assert.True(ConsistentDataHandler.consistentDataHandler.achievementsUnlocked[10]);
+        int points = WorldDataHandler.worldDataHandler.worldPoints;
+        Assert.True(points > 0);
+        Assert.Equal(points, ConsistentDataHandler.consistentDataHandler.leaderboardPoints[0]);
+
+        Play(host, "click Danger Menu Close Button", "key escape", "click Main Menu Button", "wait 1", "click Game Services Button", "wait 1",
+            "click Achievements Button", "click Leaderboards Button");
+
+        string[] lines = Output.ToString().Split('\n');
+        Assert.Contains(lines, line => line.StartsWith("Achievements: ") && line.Contains("achievement_10 100%"));
+        Assert.Contains(lines, line => line.StartsWith("Leaderboards: ") && line.Contains("leaderboard_world_1 " + points));
+    }
 }
