@@ -287,3 +287,31 @@ public class DecorationTests : WorldTest
         Assert.Equal(coloured - 1, Coloured());
     }
 }
+
+public class StageProgressTests : WorldTest
+{
+    [Fact]
+    public void CoveredCrystalsPayTheirPointsIntoTheWorldAndChapterPoints()
+    {
+        Host host = ReachStageSeven();
+
+        int points = WorldDataHandler.worldDataHandler.worldPoints;
+        Assert.True(points > 0);
+        Assert.Equal(points, WorldDataHandler.worldDataHandler.chapter1Points);
+        Assert.True(OnScreen("guitext Info Display: x " + points));
+    }
+
+    [Fact]
+    public void TheClearedMenuShowsTheNextStagesNewBlockTypes()
+    {
+        Host host = StartBuilding();
+        for (int round = 0; round < 15 && WorldDataHandler.worldDataHandler.currentStage < 10; round++) ClearRound(host);
+        BuildToTheLineAndPlay(host);
+
+        Play(host, "wait 12");
+
+        Assert.Equal(11, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.Contains(Host.Screenshot(), line => line.StartsWith("text Cleared Slot 2: +"));
+        Assert.Contains(Host.Screenshot(), line => line.StartsWith("image New Items Row 3"));
+    }
+}
