@@ -81,16 +81,16 @@ public static class WorldPrefabs
         }
 
         StageBorder = Obj("Stage Border");
-        Sized(StageBorder, "Stage Line", 60, 0.2f);
+        Sized(StageBorder, "Stage Line", 1000, 0.2f); // across the whole world
         StageBorder.AddComponent<StageBorder>().highlightOnActivation = true;
         StageBorder.AddComponent<BlinkingObject>();
         BoxCollider2D line = StageBorder.AddComponent<BoxCollider2D>();
-        line.size = new Vector2(60, 0.2f);
+        line.size = new Vector2(1000, 0.2f);
         line.isTrigger = true;
         GameObject glow = Obj("Stage Line Glow", StageBorder);
-        Sized(glow, "Stage Line Glow", 60, 0.4f);
+        Sized(glow, "Stage Line Glow", 1000, 0.4f);
         glow.AddComponent<BlinkingObject>();
-        Sized(Obj("Stage Line Shadow", StageBorder), "Stage Line Shadow", 60, 0.2f);
+        Sized(Obj("Stage Line Shadow", StageBorder), "Stage Line Shadow", 1000, 0.2f);
         GameObject number = Obj("Stage Number", StageBorder);
         number.AddComponent<BlinkingObject>();
         Label("Stage Number Text", number, "");

@@ -104,3 +104,25 @@ public class ChapterTests : WorldTest
         Assert.Contains(lines, line => line.StartsWith("Leaderboards: ") && line.Contains("leaderboard_world_1 " + points));
     }
 }
+
+public class RockTests : WorldTest
+{
+    [Fact]
+    public void WorldThreesSecondChapterRainsRocksDuringTheCountdown()
+    {
+        Host host = StartWorldThree();
+        for (int round = 0; round < 30 && WorldDataHandler.worldDataHandler.currentStage < 21; round++) ClearRound(host);
+        Play(host, "click Next Chapter Button", "wait 2");
+        if (OnScreen("button Danger Menu Close Button")) Play(host, "click Danger Menu Close Button", "wait 1");
+        Assert.True(OnScreen("guitexture Danger Display [Falling Rock]"));
+
+        BuildToTheLineAndPlay(host);
+        Play(host, "wait 1.5");
+
+        GameObject[] rocks = Engine.SceneObjects().Where(o => o.name == "FallingRock(Clone)").ToArray();
+        Assert.NotEmpty(rocks);
+        float height = rocks[0].transform.position.y;
+        Play(host, "wait 0.1");
+        Assert.True(rocks[0] == null || rocks[0].transform.position.y < height);
+    }
+}

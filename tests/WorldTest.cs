@@ -22,6 +22,19 @@ public abstract class WorldTest : GameTest
         return host;
     }
 
+    /// <summary>World 3 (scene 3), once world 2 has unlocked it; it has no tutorial.</summary>
+    protected Host StartWorldThree()
+    {
+        Host host = Launch();
+        Play(host, "click Play Button", "click Intro Picture");
+        ConsistentDataHandler.consistentDataHandler.worldsUnlocked[1] = 1;
+        ConsistentDataHandler.consistentDataHandler.SaveData();
+        host = Launch();
+        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click Forward Button", "click World 2 Picture",
+            "click Story Mode Button", "wait 2");
+        return host;
+    }
+
     protected static Vector3 ScreenPoint(GameObject go)
     {
         return Camera.main.WorldToScreenPoint(go.transform.position);
