@@ -84,7 +84,6 @@ public abstract class WorldTest : GameTest
     /// <summary>One cleared round, its menu and the notices after it closed.</summary>
     protected static void ClearRound(Host host)
     {
-        int stage = WorldDataHandler.worldDataHandler.currentStage;
         BuildToTheLineAndPlay(host);
         Play(host, "wait 12", "click Continue Button", "wait 2");
         if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
