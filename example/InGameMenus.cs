@@ -45,6 +45,9 @@ public static class InGameMenus
         logic.insertionScreen = Notice("Insertion Screen", logic, 6);
         logic.flyingBlocksScreen = Notice("Flying Blocks Screen", logic, 7);
         logic.pointsScreen = Notice("Points Screen", logic, 8);
+        Label("Points Info Text", logic.pointsScreen.transform.GetChild(0).gameObject, "Cover energy crystals with blocks: each one adds its points.");
+        // The info button beside the points display opens the points screen while no menu is open.
+        UIButton("Info Button", null, () => logic.InfoButtonClicked(8));
         logic.bonusPointsScreen = Notice("Bonus Points Screen", logic, 9);
 
         logic.videoScreen = Menu("Video Menu", "Video", 0);

@@ -73,6 +73,24 @@ public class InGameMenuTests : GameTest
     }
 
     [Fact]
+    public void TheInfoButtonLeadsThroughThePointsFlyingBlocksAndBonusPointsScreensBackToTheGame()
+    {
+        Host host = StartWithABlock();
+        Play(host, "click Info Button");
+        Assert.True(OnScreen("text Points Info Text: Cover energy crystals with blocks: each one adds its points."));
+        Assert.Equal(0, Time.timeScale);
+
+        Play(host, "click Points Screen Close Button");
+        Assert.True(OnScreen("text Flying Blocks Screen Title: Flying Blocks"));
+        Play(host, "click Flying Blocks Screen Close Button");
+        Assert.True(OnScreen("text Bonus Points Screen Title: Bonus Points"));
+        Play(host, "click Bonus Points Screen Close Button");
+
+        Assert.False(OnScreen("text Bonus Points Screen Title: Bonus Points"));
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
     public void TheVideoTipsButtonOpensTheStagesVideo()
     {
         Host host = StartWithABlock();
