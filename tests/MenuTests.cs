@@ -232,6 +232,22 @@ public class RatingAndResetTests : WorldTest
     }
 
     [Fact]
+    public void ResetChapterClearsTheChaptersTowerStagesAndPoints()
+    {
+        Host host = StartBuilding();
+        for (int round = 0; round < 6 && WorldDataHandler.worldDataHandler.currentStage < 4; round++) ClearRound(host);
+        Assert.Equal(4, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.True(WorldDataHandler.worldDataHandler.chapter1Points > 0);
+
+        Play(host, "key escape", "click Reset Chapter Button", "wait 2");
+
+        Assert.Equal(1, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Fixed Building Block"));
+        Assert.Equal(0, WorldDataHandler.worldDataHandler.chapter1Points);
+        Assert.Equal(0, WorldDataHandler.worldDataHandler.worldPoints);
+    }
+
+    [Fact]
     public void ResetWorldStartsTheWorldOverFromItsDefaultSave()
     {
         Host host = StartBuilding();
