@@ -3,7 +3,6 @@
 // hazards. Art is blank; sizes are in world units.
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using static SceneKit;
 
 public static class WorldPrefabs

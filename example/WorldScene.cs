@@ -1,10 +1,7 @@
 // Scenes 2 and 3, the worlds, as their scene files would hold them: the objects TimerLogic,
 // ObjectCreationLogic, InGameMenuLogic, the GUI buttons and the camera use, wired together. Art is blank.
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using static SceneKit;
 
 public static class WorldScene
