@@ -110,16 +110,4 @@ public static class IntroScene
         introCamera.parallaxBackground = Parallax("Parallax Background", 0.2f);
         introCamera.parallaxForeground = Parallax("Parallax Foreground", 0.6f);
     }
-
-    private static ParallaxBackground Parallax(string name, float factor)
-    {
-        GameObject background = Obj(name);
-        for (int i = 0; i < 2; i++)
-        {
-            ParallaxLayer layer = Obj(name + " Layer", background).AddComponent<ParallaxLayer>();
-            layer.parallaxFactorX = factor * (i + 1);
-            layer.parallaxFactorY = factor * (i + 1);
-        }
-        return background.AddComponent<ParallaxBackground>();
-    }
 }

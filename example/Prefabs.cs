@@ -45,8 +45,6 @@ public static class Prefabs
 
     private static void BlockArt(GameObject go, string sprite, float width, float height)
     {
-        Sprite art = Art(sprite);
-        art.size = new Vector2(width, height);
-        go.AddComponent<SpriteRenderer>().sprite = art;
+        go.AddComponent<SpriteRenderer>().sprite = SizedArt(sprite, width, height);
     }
 }

@@ -24,6 +24,14 @@ public static class SceneKit
         return new Sprite { name = name };
     }
 
+    /// <summary>Blank art of a size in world units.</summary>
+    public static Sprite SizedArt(string name, float width, float height)
+    {
+        Sprite art = Art(name);
+        art.size = new Vector2(width, height);
+        return art;
+    }
+
     public static Text Label(string name, GameObject parent, string text, bool active = true)
     {
         Text label = Obj(name, parent, active).AddComponent<Text>();
@@ -64,5 +72,18 @@ public static class SceneKit
         Obj("Consistent Data Handler").AddComponent<ConsistentDataHandler>();
         Obj("IAP Handler").AddComponent<IAPHandler>();
         Obj("Analytics Handler").AddComponent<AnalyticsHandler>().useFlurryAnalytics = true;
+    }
+
+    /// <summary>A parallax background with two layers, the second moving twice as far.</summary>
+    public static ParallaxBackground Parallax(string name, float factor)
+    {
+        GameObject background = Obj(name);
+        for (int i = 0; i < 2; i++)
+        {
+            ParallaxLayer layer = Obj(name + " Layer", background).AddComponent<ParallaxLayer>();
+            layer.parallaxFactorX = factor * (i + 1);
+            layer.parallaxFactorY = factor * (i + 1);
+        }
+        return background.AddComponent<ParallaxBackground>();
     }
 }

@@ -187,8 +187,6 @@ public static class WorldPrefabs
 
     private static void Sized(GameObject go, string sprite, float width, float height)
     {
-        Sprite art = Art(sprite);
-        art.size = new Vector2(width, height);
-        go.AddComponent<SpriteRenderer>().sprite = art;
+        go.AddComponent<SpriteRenderer>().sprite = SizedArt(sprite, width, height);
     }
 }

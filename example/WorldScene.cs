@@ -327,29 +327,10 @@ public static class WorldScene
         return new Texture2D(1, 1) { name = name };
     }
 
-    public static Sprite SizedArt(string name, float width, float height)
-    {
-        Sprite art = Art(name);
-        art.size = new Vector2(width, height);
-        return art;
-    }
-
     private static GameObject Scenery(string name)
     {
         GameObject go = Obj(name);
         Obj(name + " Sprite", go).AddComponent<SpriteRenderer>().sprite = Art(name);
         return go;
-    }
-
-    private static ParallaxBackground Parallax(string name, float factor)
-    {
-        GameObject background = Obj(name);
-        for (int i = 0; i < 2; i++)
-        {
-            ParallaxLayer layer = Obj(name + " Layer", background).AddComponent<ParallaxLayer>();
-            layer.parallaxFactorX = factor * (i + 1);
-            layer.parallaxFactorY = factor * (i + 1);
-        }
-        return background.AddComponent<ParallaxBackground>();
     }
 }

@@ -3,23 +3,19 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class InGameMenuTests : GameTest
+public class InGameMenuTests : WorldTest
 {
     /// <summary>World 2 in story mode, its tutorial skipped, one Standard block placed at the screen's centre.</summary>
     private Host StartWithABlock()
     {
-        Host host = Launch();
-        Play(host, "click Play Button", "click Intro Picture");
-        host = Launch();
-        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Story Mode Button",
-            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1",
-            "click Standard Button", "tap 960 540", "wait 1");
+        Host host = StartBuilding();
+        Play(host, "click Standard Button", "tap 960 540", "wait 1");
         return host;
     }
 
     private static int Placed()
     {
-        return Engine.SceneObjects().Count(o => o.name == "StandardBlock(Clone)");
+        return Blocks("StandardBlock").Length;
     }
 
     [Fact]

@@ -3,45 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class WorldTests : GameTest
+public class WorldTests : WorldTest
 {
-    /// <summary>A new user's way into world 2 (scene 2): the intro once, then world 2 in story mode, its tutorial video closed.</summary>
-    private Host StartWorld(int menuWorld = 2)
-    {
-        Host host = Launch();
-        Play(host, "click Play Button", "click Intro Picture");
-        if (menuWorld == 3)
-        {
-            ConsistentDataHandler.consistentDataHandler.worldsUnlocked[1] = 1;
-            ConsistentDataHandler.consistentDataHandler.SaveData();
-        }
-        host = Launch();
-        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button");
-        if (menuWorld == 3) Play(host, "click Forward Button", "click World 2 Picture");
-        else Play(host, "click World 1 Picture");
-        Play(host, "click Story Mode Button", "wait 1");
-        if (menuWorld == 2) Play(host, "click Video Close Button");
-        return host;
-    }
-
-    /// <summary>World 2 with its basic tutorial skipped, so every tap builds.</summary>
-    private Host StartBuilding()
-    {
-        Host host = StartWorld();
-        Play(host, "wait 1", "key escape", "click Skip Yes Button", "wait 1");
-        return host;
-    }
-
-    private static GameObject[] Blocks(string name)
-    {
-        return Engine.SceneObjects().Where(o => o.name == name + "(Clone)").ToArray();
-    }
-
-    private static TimerLogic Timer()
-    {
-        return GameObject.Find("Scripts").GetComponent<TimerLogic>();
-    }
-
     [Fact]
     public void StartingAWorldSavesItsDefaultsHandsOutTheStageAndBuildsTheTutorialCastle()
     {
@@ -109,11 +72,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheBuildMenuPagesPastSevenButtonsInCreativeMode()
     {
-        Host host = Launch();
-        Play(host, "click Play Button", "click Intro Picture");
-        host = Launch();
-        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Creative Mode Button",
-            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        Host host = StartBuilding("Creative");
         Assert.True(OnScreen("guitexture Standard Button [Standard]"));
         Assert.False(OnScreen("guitexture Large Double Pillar Button [Large Double Pillar]"));
 
@@ -143,7 +102,7 @@ public class WorldTests : GameTest
     [Fact]
     public void WorldThreeOpensWithoutATutorialAndUndoTakesBackPlacementsAndRemovals()
     {
-        Host host = StartWorld(3);
+        Host host = StartWorldThree();
         Assert.Equal(3, Engine.ActiveScene);
         Assert.Equal(2, WorldDataHandler.worldDataHandler.currentWorld);
         Assert.Empty(Blocks("StandardBlock"));
@@ -185,23 +144,8 @@ public class WorldTests : GameTest
     }
 }
 
-public class RoundTests : GameTest
+public class RoundTests : WorldTest
 {
-    private Host StartBuilding()
-    {
-        Host host = Launch();
-        Play(host, "click Play Button", "click Intro Picture");
-        host = Launch();
-        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Story Mode Button",
-            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
-        return host;
-    }
-
-    private static TimerLogic Timer()
-    {
-        return GameObject.Find("Scripts").GetComponent<TimerLogic>();
-    }
-
     [Fact]
     public void PlayIsRefusedWhileTheStageLineIsNotReached()
     {
@@ -237,11 +181,7 @@ public class RoundTests : GameTest
     [Fact]
     public void CreativeModesCounterButtonSetsTheCountdownAndTheClearedMenuShowsTheLevel()
     {
-        Host host = Launch();
-        Play(host, "click Play Button", "click Intro Picture");
-        host = Launch();
-        Play(host, "click Settings Close Button", "click Play Button", "click Forward Button", "click World 1 Picture", "click Creative Mode Button",
-            "wait 1", "click Video Close Button", "wait 1", "key escape", "click Skip Yes Button", "wait 1");
+        Host host = StartBuilding("Creative");
         Play(host, "click Creative Mode Counter Button");
         Assert.True(OnScreen("guitexture Counter Number [CreativeModeCounterNumber5]"));
         Play(host, "click Creative Mode Counter Button", "click Standard Button", "tap 960 540", "wait 1", "click Play Button", "wait 1");
