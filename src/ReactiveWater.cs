@@ -9,6 +9,7 @@ public class ReactiveWater : MonoBehaviour
     public float spread = 0.05f;
 
     private float[] xPositions;
+    private float[] restHeights;
     private float[] heights;
     private float[] velocities;
 
@@ -18,9 +19,11 @@ public class ReactiveWater : MonoBehaviour
         xPositions = new float[count];
         heights = new float[count];
         velocities = new float[count];
+        restHeights = new float[count];
         for (int i = 0; i < count; i++)
         {
             xPositions[i] = transform.GetChild(i).position.x;
+            restHeights[i] = transform.GetChild(i).localPosition.y;
         }
     }
 
@@ -76,6 +79,12 @@ public class ReactiveWater : MonoBehaviour
             {
                 heights[i + 1] += rightDeltas[i];
             }
+        }
+        // Each surface point shows its height.
+        for (int i = 0; i < heights.Length; i++)
+        {
+            Vector3 position = transform.GetChild(i).localPosition;
+            transform.GetChild(i).localPosition = new Vector3(position.x, restHeights[i] + heights[i], position.z);
         }
     }
 }

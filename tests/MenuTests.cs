@@ -202,6 +202,29 @@ public class OutlineTests : WorldTest
         Assert.True(ghost != null);
         Assert.Equal(points, WorldDataHandler.worldDataHandler.worldPoints);
     }
+
+    [Fact]
+    public void DeletingARemovableZoneCostsItsPoints()
+    {
+        Host host = StartBuilding();
+        ReachStage(host, 26);
+        // The zones stand under the line, above the view: the player drags the nearest one into it.
+        GameObject zone = Engine.SceneObjects().Where(o => o.name == "RemovableZone(Clone)").OrderBy(o => Mathf.Abs(ScreenPoint(o).x - 960)).First();
+        Vector3 from = ScreenPoint(zone);
+        Play(host, "drag 960 540 " + (int)(1920 - from.x) + " " + (int)(1080 - from.y), "wait 1");
+        Vector3 at = ScreenPoint(zone);
+        int points = WorldDataHandler.worldDataHandler.worldPoints, chapterPoints = Timer().GetChapterPoints(2);
+        Assert.True(points >= 1000);
+
+        Play(host, "tap " + (int)at.x + " " + (int)at.y, "wait 1");
+        Assert.True(OnScreen("text Outline Question: Delete?"));
+        Assert.True(OnScreen("text Outline Cost: -1000"));
+        Play(host, "click Outline Confirm Button", "wait 1");
+
+        Assert.True(zone == null);
+        Assert.Equal(points - 1000, WorldDataHandler.worldDataHandler.worldPoints);
+        Assert.Equal(chapterPoints - 1000, Timer().GetChapterPoints(2));
+    }
 }
 
 public class RatingAndResetTests : WorldTest

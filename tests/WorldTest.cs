@@ -60,23 +60,24 @@ public abstract class WorldTest : GameTest
             Play(host, "tap " + x + " " + line, "wait 1");
             if (OnScreen("button Outline Cancel Button")) Play(host, "click Outline Cancel Button", "wait 1");
         }
+        // Obstacles may stand on the line: blocks go where none of them is.
+        Bounds[] obstacles = GameObject.FindGameObjectsWithTag("Forbidden Zone").Select(o => o.GetComponent<Collider2D>().bounds).ToArray();
+        bool Free(int x, AdvancedBuildingBlockButton button)
+        {
+            Vector3 at = Camera.main.ScreenToWorldPoint(new Vector3(x, line, 0));
+            Vector3 size = button.blockPrefab.GetComponent<BoxCollider2D>().size;
+            return !obstacles.Any(o => o.Intersects(new Bounds(new Vector3(at.x, at.y, o.center.z), size + Vector3.one)));
+        }
         if (!GameObject.Find("Standard Button").GetComponent<GUITexture>().enabled) Play(host, "click Master Menu Button", "wait 1");
         Play(host, "click Standard Button");
-        Tap(960);
+        Tap(new[] { 960, 1200, 720, 1440, 480, 1680, 300 }.First(x => Free(x, GameObject.Find("Standard Button").GetComponent<AdvancedBuildingBlockButton>())));
         foreach (AdvancedBuildingBlockButton roof in GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>().buttonList
             .Where(b => b.inMenu && b.tag.Contains("Needed") && b.blocksLeft > 0).ToList())
         {
             if (!roof.GetComponent<GUITexture>().enabled) Play(host, "click Menu Button", "wait 1", "click Menu Button", "wait 1");
             for (int page = 0; page < 3 && !roof.GetComponent<GUITexture>().enabled; page++) Play(host, "click Menu Button Page Button", "wait 1");
             Play(host, "click " + roof.name);
-            // Obstacles may stand on the line: the roof goes where none of them is.
-            Vector3 size = roof.blockPrefab.GetComponent<BoxCollider2D>().size;
-            Bounds[] obstacles = GameObject.FindGameObjectsWithTag("Forbidden Zone").Select(o => o.GetComponent<Collider2D>().bounds).ToArray();
-            for (int x = 1700; x > 300 && roof.blocksLeft > 0; x -= 40)
-            {
-                Vector3 at = Camera.main.ScreenToWorldPoint(new Vector3(x, line, 0));
-                if (!obstacles.Any(o => o.Intersects(new Bounds(new Vector3(at.x, at.y, o.center.z), size + Vector3.one)))) Tap(x);
-            }
+            for (int x = 1700; x > 300 && roof.blocksLeft > 0; x -= 40) if (Free(x, roof)) Tap(x);
         }
         Play(host, "click Play Button");
     }
@@ -89,6 +90,17 @@ public abstract class WorldTest : GameTest
         if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
         if (OnScreen("button Video Close Button")) Play(host, "click Video Close Button", "wait 1");
         if (OnScreen("button Rating Maybe Button")) Play(host, "click Rating Maybe Button", "wait 1");
+    }
+
+    /// <summary>Cleared rounds up to the stage, each chapter's choice taken for the next one and its danger notice closed.</summary>
+    protected static void ReachStage(Host host, int stage)
+    {
+        for (int round = 0; round < 2 * stage && WorldDataHandler.worldDataHandler.currentStage < stage; round++)
+        {
+            ClearRound(host);
+            if (OnScreen("button Next Chapter Button")) Play(host, "click Next Chapter Button", "wait 2");
+            if (OnScreen("button Danger Menu Close Button")) Play(host, "click Danger Menu Close Button", "wait 1");
+        }
     }
 
     /// <summary>Cleared rounds in world 2, each with a block on the stage line, up to stage 7's deco milestone.</summary>
