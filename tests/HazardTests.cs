@@ -24,4 +24,21 @@ public class HazardTests : WorldTest
         Play(host, "wait 5");
         Assert.All(stars, star => Assert.True(star == null));
     }
+
+    [Fact]
+    public void ABodyFallingIntoTheWaterSplashesItsSurfaceWhichSettlesAgain()
+    {
+        Host host = StartBuilding();
+        Transform surface = GameObject.Find("Water Detector").transform;
+        float rest = surface.position.y;
+        Transform rock = Object.Instantiate(GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>().fallingRockPrefab);
+        rock.position = new Vector3(surface.position.x, rest + 10, 0);
+        rock.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -50);
+
+        Play(host, "wait 0.5");
+        Assert.True(surface.position.y < rest - 0.5f);
+
+        Play(host, "wait 20");
+        Assert.Equal(rest, surface.position.y, 0.01f);
+    }
 }
