@@ -70,7 +70,8 @@ public abstract class WorldTest : GameTest
         }
         if (!GameObject.Find("Standard Button").GetComponent<GUITexture>().enabled) Play(host, "click Master Menu Button", "wait 1");
         Play(host, "click Standard Button");
-        Tap(new[] { 960, 1200, 720, 1440, 480, 1680, 300 }.First(x => Free(x, GameObject.Find("Standard Button").GetComponent<AdvancedBuildingBlockButton>())));
+        Tap(Enumerable.Range(0, 18).SelectMany(i => new[] { 960 + 40 * i, 920 - 40 * i })
+            .First(x => Free(x, GameObject.Find("Standard Button").GetComponent<AdvancedBuildingBlockButton>())));
         foreach (AdvancedBuildingBlockButton roof in GameObject.Find("Scripts").GetComponent<ObjectCreationLogic>().buttonList
             .Where(b => b.inMenu && b.tag.Contains("Needed") && b.blocksLeft > 0).ToList())
         {

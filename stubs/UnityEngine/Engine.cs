@@ -31,7 +31,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<double, Object>> destroys = new List<KeyValuePair<double, Object>>();
         private static readonly Dictionary<int, Action> sceneBuilders = new Dictionary<int, Action>();
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static int loading;
         private static int pendingScene = -1;
 
@@ -133,21 +133,38 @@ namespace UnityEngine
 
         internal static IEnumerable<T> LiveComponents<T>()
         {
-            return LiveObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.components.ToList()).Where(c => !c.destroyed).OfType<T>();
+            List<T> found = new List<T>();
+            foreach (GameObject o in objects)
+            {
+                if (o.destroyed || o.isAsset) continue;
+                bool? active = null;
+                foreach (Component c in o.components)
+                    if (c is T t && !c.destroyed && (active ??= o.activeInHierarchy)) found.Add(t);
+            }
+            return found;
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }
 
-        private static List<Behaviour> Behaviours()
+        /// <summary>The enabled behaviours of active objects that are wanted, in order.</summary>
+        private static List<Behaviour> Behaviours(Func<Behaviour, bool> wanted)
         {
-            return LiveComponents<Behaviour>().Where(b => b.enabled).ToList();
+            List<Behaviour> found = new List<Behaviour>();
+            foreach (GameObject o in objects)
+            {
+                if (o.destroyed || o.isAsset) continue;
+                bool? active = null;
+                foreach (Component c in o.components)
+                    if (c is Behaviour b && !b.destroyed && b.enabled && wanted(b) && (active ??= o.activeInHierarchy)) found.Add(b);
+            }
+            return found;
         }
 
         private static void RunStarts()
         {
             for (int round = 0; round < 100; round++)
             {
-                List<Behaviour> pending = Behaviours().Where(b => b.awoken && !b.started).ToList();
+                List<Behaviour> pending = Behaviours(b => b.awoken && !b.started);
                 if (pending.Count == 0) return;
                 foreach (Behaviour b in pending)
                 {
@@ -160,7 +177,7 @@ namespace UnityEngine
 
         private static void ForEachBehaviour(string message)
         {
-            foreach (Behaviour b in Behaviours())
+            foreach (Behaviour b in Behaviours(x => x.started && FindMethod(x.GetType(), message, 0) != null))
                 if (b.started && !b.destroyed && b.isActiveAndEnabled) Send(b, message);
         }
 
@@ -184,7 +201,7 @@ namespace UnityEngine
 
         private static MethodInfo FindMethod(Type type, string name, int argCount)
         {
-            string key = type.FullName + "." + name + "/" + argCount;
+            var key = (type, name, argCount);
             if (methods.TryGetValue(key, out MethodInfo found)) return found;
             for (Type t = type; t != null && found == null; t = t.BaseType)
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
