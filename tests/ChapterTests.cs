@@ -8,7 +8,7 @@ public class ChapterTests : WorldTest
     private Host ReachStageTwenty()
     {
         Host host = StartBuilding();
-        for (int round = 0; round < 30 && WorldDataHandler.worldDataHandler.currentStage < 20; round++) ClearRound(host);
+        ReachStage(host, 20);
         return host;
     }
 
@@ -111,9 +111,7 @@ public class RockTests : WorldTest
     public void WorldThreesSecondChapterRainsRocksDuringTheCountdown()
     {
         Host host = StartWorldThree();
-        for (int round = 0; round < 30 && WorldDataHandler.worldDataHandler.currentStage < 21; round++) ClearRound(host);
-        Play(host, "click Next Chapter Button", "wait 2");
-        if (OnScreen("button Danger Menu Close Button")) Play(host, "click Danger Menu Close Button", "wait 1");
+        ReachStage(host, 21);
         Assert.True(OnScreen("guitexture Danger Display [Falling Rock]"));
 
         BuildToTheLineAndPlay(host);

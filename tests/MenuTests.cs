@@ -233,7 +233,7 @@ public class RatingAndResetTests : WorldTest
     public void StageFifteenAsksForARatingAndYesTwiceOpensTheStorePage()
     {
         Host host = StartBuilding();
-        for (int round = 0; round < 20 && WorldDataHandler.worldDataHandler.currentStage < 14; round++) ClearRound(host);
+        ReachStage(host, 14);
         BuildToTheLineAndPlay(host);
         Play(host, "wait 12", "click Continue Button", "wait 2");
         if (Host.Screenshot().Any(l => l.StartsWith("button Video Overlay Picture"))) Play(host, "click Video Overlay Picture", "wait 1");
@@ -254,7 +254,7 @@ public class RatingAndResetTests : WorldTest
     public void ResetChapterClearsTheChaptersTowerStagesAndPoints()
     {
         Host host = StartBuilding();
-        for (int round = 0; round < 6 && WorldDataHandler.worldDataHandler.currentStage < 4; round++) ClearRound(host);
+        ReachStage(host, 4);
         Assert.Equal(4, WorldDataHandler.worldDataHandler.currentStage);
         Assert.True(WorldDataHandler.worldDataHandler.chapter1Points > 0);
 

@@ -108,7 +108,7 @@ public abstract class WorldTest : GameTest
     protected Host ReachStageSeven()
     {
         Host host = StartBuilding();
-        for (int round = 0; round < 12 && WorldDataHandler.worldDataHandler.currentStage < 7; round++) ClearRound(host);
+        ReachStage(host, 7);
         return host;
     }
 }

@@ -245,7 +245,7 @@ public class StageProgressTests : WorldTest
     public void TheClearedMenuShowsTheNextStagesNewBlockTypes()
     {
         Host host = StartBuilding();
-        for (int round = 0; round < 15 && WorldDataHandler.worldDataHandler.currentStage < 10; round++) ClearRound(host);
+        ReachStage(host, 10);
         BuildToTheLineAndPlay(host);
 
         Play(host, "wait 12");

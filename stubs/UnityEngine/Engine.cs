@@ -131,7 +131,10 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(o => !o.destroyed && !o.isAsset).ToList(); }
 
-        internal static IEnumerable<T> LiveComponents<T>()
+        internal static IEnumerable<T> LiveComponents<T>() { return Live<T>(c => true); }
+
+        /// <summary>The live components of active objects that are wanted, in order; an object's activity is read only once one of its components is wanted.</summary>
+        private static List<T> Live<T>(Func<T, bool> wanted)
         {
             List<T> found = new List<T>();
             foreach (GameObject o in objects)
@@ -139,26 +142,14 @@ namespace UnityEngine
                 if (o.destroyed || o.isAsset) continue;
                 bool? active = null;
                 foreach (Component c in o.components)
-                    if (c is T t && !c.destroyed && (active ??= o.activeInHierarchy)) found.Add(t);
+                    if (c is T t && !c.destroyed && wanted(t) && (active ??= o.activeInHierarchy)) found.Add(t);
             }
             return found;
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }
 
-        /// <summary>The enabled behaviours of active objects that are wanted, in order.</summary>
-        private static List<Behaviour> Behaviours(Func<Behaviour, bool> wanted)
-        {
-            List<Behaviour> found = new List<Behaviour>();
-            foreach (GameObject o in objects)
-            {
-                if (o.destroyed || o.isAsset) continue;
-                bool? active = null;
-                foreach (Component c in o.components)
-                    if (c is Behaviour b && !b.destroyed && b.enabled && wanted(b) && (active ??= o.activeInHierarchy)) found.Add(b);
-            }
-            return found;
-        }
+        private static List<Behaviour> Behaviours(Func<Behaviour, bool> wanted) { return Live<Behaviour>(b => b.enabled && wanted(b)); }
 
         private static void RunStarts()
         {
