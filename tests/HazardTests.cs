@@ -41,4 +41,39 @@ public class HazardTests : WorldTest
         Play(host, "wait 20");
         Assert.Equal(rest, surface.position.y, 0.01f);
     }
+
+    [Fact]
+    public void StageEightyOnesAcidDropsFallFromAboveTheTowerAndDissolveItsBlocks()
+    {
+        Host host = StartBuilding();
+        EnterChapterFive(host);
+        Assert.Equal(81, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.True(OnScreen("guitexture Danger Display [Acid Drop]"));
+
+        BuildToTheLineAndPlay(host);
+        GameObject block = Blocks("StandardBlock").Single();
+        Play(host, "wait 0.5");
+        Assert.Contains(Blocks("AcidDrop"), drop => drop.transform.position.y > block.transform.position.y);
+
+        Play(host, "wait 3.5");
+        Assert.True(block == null);
+    }
+
+    [Fact]
+    public void WorldThreesFirefliesCarryOffABlockButNoNeededRoof()
+    {
+        Host host = StartWorldThree();
+        EnterChapterFive(host);
+        ReachStage(host, 86);
+        Assert.True(OnScreen("guitexture Danger Display [Firefly]"));
+
+        BuildToTheLineAndPlay(host);
+        GameObject[] round = GameObject.FindGameObjectsWithTag("Active Building Block");
+        Play(host, "wait 1");
+        Assert.NotEmpty(Blocks("Firefly"));
+
+        Play(host, "wait 3");
+        Assert.True(round.Single(b => b == null || b.name.StartsWith("Standard")) == null);
+        Assert.All(round.Where(b => b != null), b => Assert.Contains("Needed", b.name));
+    }
 }

@@ -35,6 +35,14 @@ public abstract class WorldTest : GameTest
         return host;
     }
 
+    /// <summary>Chapter 5 (stage 81) from the chapter switch menu, as for a player whose save reached it.</summary>
+    protected static void EnterChapterFive(Host host)
+    {
+        WorldDataHandler.worldDataHandler.reachedChapter = 5;
+        Play(host, "key escape", "click Switch Chapter Button", "wait 1", "click Chapter 5 Button", "wait 2");
+        if (OnScreen("button Danger Menu Close Button")) Play(host, "click Danger Menu Close Button", "wait 1");
+    }
+
     protected static Vector3 ScreenPoint(GameObject go)
     {
         return Camera.main.WorldToScreenPoint(go.transform.position);
