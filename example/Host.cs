@@ -13,6 +13,9 @@ public class Host
 {
     public const string Help = "Commands: click NAME | tap X Y | drag X1 Y1 X2 Y2 | pinch FROM TO | scroll N | key escape|menu | wait SECONDS | show | quit";
 
+    /// <summary>A GUI texture's colour until the game sets one.</summary>
+    private static readonly Color UntouchedGuiColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+
     private readonly TextWriter output;
     private List<string> lastScreen = new List<string>();
 
@@ -113,6 +116,12 @@ public class Host
             output.WriteLine("Nothing named \"" + name + "\" is on screen.");
             return;
         }
+        GUITexture gui = target.GetComponent<GUITexture>();
+        if (gui != null && !Shown(gui))
+        {
+            output.WriteLine("Nothing named \"" + name + "\" is on screen.");
+            return;
+        }
         Button button = target.GetComponent<Button>();
         if (button != null)
         {
@@ -120,7 +129,6 @@ public class Host
             Frames(3);
             return;
         }
-        GUITexture gui = target.GetComponent<GUITexture>();
         Vector3 point = gui != null ? (Vector3)gui.GetScreenRect().center
             : Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : Vector3.zero;
         Press(point);
@@ -170,10 +178,22 @@ public class Host
         lastScreen = screen;
     }
 
-    /// <summary>The active scene and every visible text, GUI text and texture, button, image and playing sound.</summary>
+    /// <summary>A GUI texture is shown while it is enabled, active and on the screen.</summary>
+    private static bool Shown(GUITexture guiTexture)
+    {
+        Rect rect = guiTexture.GetScreenRect();
+        return guiTexture.enabled && guiTexture.gameObject.activeInHierarchy && rect.xMax > 0 && rect.x < Screen.width && rect.yMax > 0 && rect.y < Screen.height;
+    }
+
+    /// <summary>The active scene, the camera's view and every visible text, GUI text and texture, button, image, video and playing sound.</summary>
     public static List<string> Screenshot()
     {
         List<string> lines = new List<string> { "scene " + Engine.ActiveScene };
+        if (Camera.main != null)
+        {
+            Vector3 view = Camera.main.transform.position;
+            lines.Add("camera " + (int)Math.Round(view.x) + " " + (int)Math.Round(view.y) + " size " + (int)Math.Round(Camera.main.orthographicSize));
+        }
         foreach (GameObject go in Engine.SceneObjects().Where(o => o.activeInHierarchy))
         {
             Text text = go.GetComponent<Text>();
@@ -188,9 +208,11 @@ public class Host
             RawImage rawImage = go.GetComponent<RawImage>();
             if (rawImage != null && rawImage.enabled && rawImage.texture != null) lines.Add("image " + go.name + " [" + rawImage.texture.name + "]");
             GUITexture guiTexture = go.GetComponent<GUITexture>();
-            Rect rect = guiTexture != null ? guiTexture.GetScreenRect() : new Rect();
-            if (guiTexture != null && guiTexture.enabled && rect.xMax > 0 && rect.x < Screen.width && rect.yMax > 0 && rect.y < Screen.height)
-                lines.Add("guitexture " + go.name + (guiTexture.texture != null ? " [" + guiTexture.texture.name + "]" : ""));
+            if (guiTexture != null && Shown(guiTexture))
+                lines.Add("guitexture " + go.name + (guiTexture.texture != null ? " [" + guiTexture.texture.name + "]" : "")
+                    + (guiTexture.color != UntouchedGuiColor ? " " + guiTexture.color : ""));
+            UnityEngine.Video.VideoPlayer video = go.GetComponent<UnityEngine.Video.VideoPlayer>();
+            if (video != null && video.enabled && video.clip != null) lines.Add("video " + go.name + ": " + video.clip.name);
             SpriteRenderer spriteRenderer = go.GetComponent<SpriteRenderer>();
             if (spriteRenderer != null && spriteRenderer.enabled && spriteRenderer.sprite != null)
                 lines.Add("sprite " + ObjectPath(go) + " [" + spriteRenderer.sprite.name + "]" + (spriteRenderer.color != Color.white ? " " + spriteRenderer.color : ""));

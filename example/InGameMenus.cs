@@ -8,7 +8,7 @@ using static SceneKit;
 
 public static class InGameMenus
 {
-    public static void Build(InGameMenuLogic logic, int world, GameObject screenshotHolder)
+    public static void Build(InGameMenuLogic logic, int world, PhotoButton[] photoButtons)
     {
         logic.pauseMenu = Menu("Pause Menu", "Paused", 0);
         Buttons(logic.pauseMenu, ("Resume Button", () => logic.ResumeButtonClicked(0)), ("Reset Level Button", () => logic.ResetLevelButtonClicked(0)),
@@ -69,10 +69,11 @@ public static class InGameMenus
         // Screenshot menu background: 0 title, 1 the picture, 2 where it is stored, 3 save, 4 the first picture's hint, 5 saved.
         logic.screenshotScreen = Menu("Screenshot Menu", "Your picture", 0);
         GameObject shot = logic.screenshotScreen.transform.GetChild(0).gameObject;
-        screenshotHolder.transform.SetParent(shot.transform, false);
+        photoButtons[0].screenshotHolder.transform.SetParent(shot.transform, false);
         Label("Storage Path Text", shot, "").gameObject.AddComponent<DisplayStoragePathText>();
         ButtonWithText("Screenshot Save Button", shot, "Save", logic.ScreenshotSaveButton);
-        Label("First Screenshot Hint", shot, "Save or share your picture.");
+        GameObject hint = Label("First Screenshot Hint", shot, "Save or share your picture.", false).gameObject;
+        foreach (PhotoButton photoButton in photoButtons) photoButton.secondTutorialObject = hint;
         Label("Screenshot Saved Text", shot, "Saved to the gallery.", false);
         Buttons(logic.screenshotScreen, ("Screenshot Share Button", logic.ScreenshotShareButton), ("Gallery Button", logic.ScreenshotGalleryButtonClicked),
             ("Screenshot Close Button", () => logic.ResumeButtonClicked(14)));
@@ -124,6 +125,7 @@ public static class InGameMenus
         Label("Outline Points Icon", outline, "");
         ButtonWithText("Outline Cancel Button", outline, "Cancel", () => logic.ResumeButtonClicked(26));
         ButtonWithText("Outline Confirm Button", outline, "OK", logic.HandleOutlineButton);
+        ButtonWithText("Outline Remove Button", outline, "Remove outline", logic.RemoveOutlineButton);
 
         logic.videoOverlayScreen = Obj("Video Overlay", null, false);
         Image overlay = Picture("Video Overlay Picture", logic.videoOverlayScreen, "Video Overlay");

@@ -14,7 +14,8 @@ public static class Prefabs
         ("FixedStandard", 4, 2), ("StableStandard", 4, 2),
     };
 
-    public static readonly string[] Decorations = { "SmallFlag", "Window", "Banner" };
+    /// <summary>Decoration prefab names and their DecorationBlock.blockType.</summary>
+    public static readonly (string name, int type)[] Decorations = { ("SmallFlag", 2), ("Window", 0), ("Banner", 2) };
 
     public static GameObject LightningSegment { get; private set; }
 
@@ -25,22 +26,41 @@ public static class Prefabs
             GameObject block = Obj(name);
             block.AddComponent<Rigidbody2D>();
             block.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
-            block.AddComponent<BasicBuildingBlock>();
-            if (name.Contains("Roof")) BlockArt(block, "Block", width, height);
-            BlockArt(Obj("Sprite", block), "Block", width, height);
+            BlockArt(block, "Block", width, height);
+            Outline(block, width, height);
             Engine.RegisterAsset("Prefabs/Blocks/" + name, block);
         }
-        for (int type = 0; type < Decorations.Length; type++)
+        foreach ((string name, int type) in Decorations)
         {
-            GameObject decoration = Obj(Decorations[type]);
+            GameObject decoration = Obj(name);
             decoration.tag = "New Decoration Block";
             decoration.AddComponent<DecorationBlock>().blockType = type;
-            BlockArt(decoration, "Decoration", 2, 2);
-            Engine.RegisterAsset("Prefabs/Blocks/Decoration/" + Decorations[type], decoration);
+            DecorationArt(decoration, type);
+            Engine.RegisterAsset("Prefabs/Blocks/Decoration/" + name, decoration);
         }
         LightningSegment = Obj("Lightning Segment");
         BlockArt(LightningSegment, "Lightning", 1, 0.2f);
         Engine.RegisterAsset("Prefabs/LightningSegment", LightningSegment);
+    }
+
+    /// <summary>A plain building block's outline, as BasicBuildingBlock expects it: child 0, hidden until the block freezes.</summary>
+    public static void Outline(GameObject block, float width, float height)
+    {
+        block.AddComponent<BasicBuildingBlock>().outlined = true;
+        BlockArt(Obj("Outline", block, false), "Outline", width, height);
+    }
+
+    /// <summary>A deco item's art; items of type 2 flip about Y with a 2.7 unit shift, so their art lies right of the pivot, 2.7 wide.</summary>
+    public static void DecorationArt(GameObject decoration, int type)
+    {
+        if (type != 2)
+        {
+            BlockArt(decoration, "Decoration", 2, 2);
+            return;
+        }
+        GameObject art = Obj("Art", decoration);
+        art.transform.localPosition = new Vector3(1.35f, 0, 0);
+        BlockArt(art, "Decoration", 2.7f, 2);
     }
 
     private static void BlockArt(GameObject go, string sprite, float width, float height)

@@ -47,10 +47,18 @@ public static class WorldPrefabs
             GameObject block = Obj(name);
             block.AddComponent<Rigidbody2D>();
             block.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
-            block.AddComponent<BasicBuildingBlock>();
-            Sized(Obj("Sprite", block), "Block", width, height);
-            if (name.Contains("Roof") || name == "StandardBlock") Sized(block, name == "StandardBlock" ? "Block Shape" : "Roof", width, height);
-            if (name.Contains("Lantern")) { Obj("Lantern Light", block); Sized(Obj("Lantern Glow", block), "Lantern Glow", width, height); }
+            if (name.Contains("Lantern"))
+            {
+                block.AddComponent<BasicBuildingBlock>();
+                Sized(Obj("Sprite", block), "Block", width, height);
+                Obj("Lantern Light", block);
+                Sized(Obj("Lantern Glow", block), "Lantern Glow", width, height);
+            }
+            else
+            {
+                Sized(block, name.Contains("Roof") ? "Roof" : "Block", width, height);
+                Prefabs.Outline(block, width, height);
+            }
             if (name.Contains("Limited"))
                 block.AddComponent<LimitedBuildingBlock>().matchingButtonName = name.Replace("Limited", "").Replace("Needed", "").Replace("Roof", " Roof Button");
             Engine.RegisterAsset("Prefabs/Blocks/" + name, block);
@@ -58,17 +66,23 @@ public static class WorldPrefabs
         foreach (KeyValuePair<string, int> deco in decorations)
         {
             string name = deco.Key.Replace(" ", "");
+            // Type-2 items flip about Y with a 2.7 unit shift: their collider lies right of the pivot, as their art does.
+            bool flipped = deco.Value == 2;
+            Vector2 size = new Vector2(flipped ? 2.7f : 2, 2), offset = new Vector2(flipped ? 1.35f : 0, 0);
             if (Resources.Load("Prefabs/Blocks/Decoration/" + name) is GameObject existing)
             {
-                existing.GetComponent<DecorationBlock>().blockType = deco.Value;
-                existing.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+                BoxCollider2D collider = existing.AddComponent<BoxCollider2D>();
+                collider.size = size;
+                collider.offset = offset;
                 continue;
             }
             GameObject decoration = Obj(name);
             decoration.tag = "New Decoration Block";
             decoration.AddComponent<DecorationBlock>().blockType = deco.Value;
-            decoration.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-            Sized(decoration, "Decoration", 2, 2);
+            BoxCollider2D box = decoration.AddComponent<BoxCollider2D>();
+            box.size = size;
+            box.offset = offset;
+            Prefabs.DecorationArt(decoration, deco.Value);
             if (name == "Clock")
             {
                 Clock clock = decoration.AddComponent<Clock>();

@@ -151,12 +151,12 @@ public static class WorldScene
         creation.inactiveColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         creation.activeColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-        GameObject screenshotHolder = BuildButtons(timer, creation);
-        InGameMenus.Build(menus, world, screenshotHolder);
+        PhotoButton[] photoButtons = BuildButtons(timer, creation);
+        InGameMenus.Build(menus, world, photoButtons);
     }
 
-    /// <summary>The GUI buttons; returns the picture the photo buttons show their screenshot in.</summary>
-    private static GameObject BuildButtons(TimerLogic timer, ObjectCreationLogic creation)
+    /// <summary>The GUI buttons; returns the photo buttons, whose first picture's hint is in the screenshot menu.</summary>
+    private static PhotoButton[] BuildButtons(TimerLogic timer, ObjectCreationLogic creation)
     {
         GameObject masterMenu = Gui("Master Menu Button", null, 0.04f, 0.92f, 0.06f, 0.1f, "Master Menu");
         MasterMenuButton master = masterMenu.AddComponent<MasterMenuButton>();
@@ -177,11 +177,9 @@ public static class WorldScene
         GameObject photo = Gui("Photo Button", null, 0.92f, 0.3f, 0.06f, 0.1f, "Photo");
         PhotoButton photoButton = photo.AddComponent<PhotoButton>();
         photoButton.firstTutorialObject = Obj("Photo Tutorial Arrow", null, false);
-        photoButton.secondTutorialObject = Label("Photo Tutorial Text", null, "Your first picture: save or share it!", false).gameObject;
         GameObject masterPhoto = Gui("Master Photo Button", null, 0.92f, 0.1f, 0.08f, 0.14f, "Camera");
         PhotoButton masterPhotoButton = masterPhoto.AddComponent<PhotoButton>();
         masterPhotoButton.firstTutorialObject = photoButton.firstTutorialObject;
-        masterPhotoButton.secondTutorialObject = photoButton.secondTutorialObject;
         GameObject holder = Obj("Screenshot Picture");
         holder.AddComponent<RawImage>();
         photoButton.screenshotHolder = holder;
@@ -238,10 +236,11 @@ public static class WorldScene
         ColorSpace picker = colorSpace.AddComponent<ColorSpace>();
         picker.colorDisplay = Gui("Color Display", colorSpace, 0.15f, 0, 0.04f, 0.07f, "Color Display");
 
+        int position = 0; // each button's place in the menus, in the order of this list
         foreach ((string name, string prefab, string tag) in blockButtons)
         {
             bool bonus = tag.Contains("Bonus");
-            AdvancedBuildingBlockButton button = BlockButton(name, tag, bonus ? bonusMenu : blockMenu, WorldPrefabs.Block(prefab));
+            AdvancedBuildingBlockButton button = BlockButton(name, tag, bonus ? bonusMenu : blockMenu, WorldPrefabs.Block(prefab), position++);
             button.isNeededBlockButton = tag.Contains("Needed");
             // Building blocks and roofs are unlocked from the start: the stages' limits decide which show.
             button.unlocked = !bonus;
@@ -249,7 +248,7 @@ public static class WorldScene
             button.standardButton = name == "Standard";
             if (bonus) timer.allBonusItemButtonsList.Add(button);
         }
-        AdvancedBuildingBlockButton colorButton = BlockButton("Color Picker", "Deco Item Button", bonusMenu, null);
+        AdvancedBuildingBlockButton colorButton = BlockButton("Color Picker", "Deco Item Button", bonusMenu, null, position++);
         colorButton.isColorPickerButton = true;
         // Its child 0 also shows the chosen colour; the count text it hides with it has a twin as child 2.
         colorButton.transform.GetChild(0).gameObject.AddComponent<GUITexture>().texture = Texture("Chosen Color");
@@ -261,10 +260,10 @@ public static class WorldScene
         picker.colorPickerButtonPrefab = colorButton.gameObject;
         timer.allDecoItemButtonsList.Add(colorButton);
         foreach (string deco in WorldPrefabs.DecorationNames)
-            timer.allDecoItemButtonsList.Add(BlockButton(deco, "Deco Item Button", bonusMenu, WorldPrefabs.Decoration(deco)));
+            timer.allDecoItemButtonsList.Add(BlockButton(deco, "Deco Item Button", bonusMenu, WorldPrefabs.Decoration(deco), position++));
         colorSpace.SetActive(false);
         colorSpaceBackground.SetActive(false);
-        return holder;
+        return new[] { photoButton, masterPhotoButton };
     }
 
     private static MenuButton ChildMenu(string name, float x, float y)
@@ -290,7 +289,7 @@ public static class WorldScene
     }
 
     /// <summary>A block button: GUITexture, BlinkingObject, child 0 its count (GUIText), child 1 its highlight (GUITexture).</summary>
-    private static AdvancedBuildingBlockButton BlockButton(string name, string tag, MenuButton menu, GameObject prefab)
+    private static AdvancedBuildingBlockButton BlockButton(string name, string tag, MenuButton menu, GameObject prefab, int position)
     {
         GameObject go = Gui(name + " Button", null, menu.transform.position.x, -1, 0.06f, 0.08f, name);
         go.tag = tag;
@@ -299,6 +298,7 @@ public static class WorldScene
         Gui(name + " Highlight", go, 0, 0, 0.06f, 0.1f, "Button Highlight");
         AdvancedBuildingBlockButton button = go.AddComponent<AdvancedBuildingBlockButton>();
         button.menuButtonGameObject = menu.gameObject;
+        button.menuPosition = position;
         button.blockPrefab = prefab == null ? null : prefab.transform;
         button.firstTutorialObject = Obj(name + " Tutorial Arrow", null, false);
         return button;

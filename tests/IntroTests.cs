@@ -152,16 +152,20 @@ public class IntroTests : GameTest
         Play(host, "wait 2", "click Story Button", "click Story Button", "click Story Button", "click Play Button", "wait 3");
         Vector3 before = Camera.main.transform.position;
         Vector3 layer = GameObject.Find("Parallax Background").transform.GetChild(1).position;
+        string view = View();
 
         Play(host, "drag 1200 300 800 300");
         Assert.True(Camera.main.transform.position.x > before.x);
         Assert.NotEqual(layer, GameObject.Find("Parallax Background").transform.GetChild(1).position);
+        Assert.NotEqual(view, view = View());
 
         float size = Camera.main.orthographicSize;
         Play(host, "scroll -1");
         Assert.True(Camera.main.orthographicSize > size);
+        Assert.NotEqual(view, view = View());
         size = Camera.main.orthographicSize;
         Play(host, "pinch 200 800");
         Assert.True(Camera.main.orthographicSize < size);
+        Assert.NotEqual(view, View());
     }
 }

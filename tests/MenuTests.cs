@@ -93,7 +93,7 @@ public class InGameMenuTests : WorldTest
         Play(host, "click Video Tips Button");
 
         Assert.True(OnScreen("button Video Close Button"));
-        Assert.Equal("Tutorial Video 1", GameObject.Find("Video Menu Background").GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+        Assert.True(OnScreen("video Video Menu Background: Tutorial Video 1"));
     }
 
     [Fact]
@@ -200,6 +200,19 @@ public class OutlineTests : WorldTest
         Play(host, "click Outline Cancel Button", "wait 1");
         Assert.False(OnScreen("text Outline Question: Buy?"));
         Assert.True(ghost != null);
+        Assert.Equal(points, WorldDataHandler.worldDataHandler.worldPoints);
+
+        // Frozen blocks are outlined: a tap on one offers its deletion for points, and Remove outline keeps it, unoutlined.
+        GameObject block = GameObject.FindGameObjectsWithTag("Fixed Building Block").Where(b => b.name == "StandardBlock(Clone)")
+            .First(b => { Vector3 p = ScreenPoint(b); return p.x > 300 && p.x < 1600 && p.y > 150 && p.y < 900; });
+        Assert.True(block.transform.GetChild(0).gameObject.activeSelf);
+        at = ScreenPoint(block);
+        Play(host, "tap " + (int)at.x + " " + (int)at.y, "wait 1");
+        Assert.True(OnScreen("text Outline Question: Delete?"));
+        Play(host, "click Outline Remove Button", "wait 1");
+        Assert.False(OnScreen("text Outline Question: Delete?"));
+        Assert.True(block != null);
+        Assert.False(block.transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal(points, WorldDataHandler.worldDataHandler.worldPoints);
     }
 

@@ -32,6 +32,7 @@ public class PhotoTests : WorldTest
     public void ThePhotoButtonWritesTheScreenshotShowsItAndCountsIt()
     {
         Host host = StartPhotoMode();
+        Assert.False(OnScreen("text First Screenshot Hint: Save or share your picture."));
         Play(host, "click Master Photo Button", "wait 1");
 
         byte[] png = File.ReadAllBytes(Path.Combine(saveFolder, "latestScreenshot.png"));
@@ -40,6 +41,7 @@ public class PhotoTests : WorldTest
         Assert.Contains(Host.Screenshot(), line => line.StartsWith("image Screenshot Picture"));
         Assert.True(OnScreen("text Storage Path Text: Screenshot stored at: / " + saveFolder));
         Assert.Equal(1, ConsistentDataHandler.consistentDataHandler.globalMultiPurposeStorage[0]);
+        Assert.True(OnScreen("text First Screenshot Hint: Save or share your picture."));
     }
 
     [Fact]
@@ -49,6 +51,7 @@ public class PhotoTests : WorldTest
         Play(host, "click Master Photo Button", "wait 1", "click Screenshot Save Button");
         Assert.Single(Directory.GetFiles(Path.Combine(saveFolder, "gallery", "Screenshots")));
         Assert.True(OnScreen("text Screenshot Saved Text: Saved to the gallery."));
+        Assert.False(OnScreen("text First Screenshot Hint: Save or share your picture."));
 
         Play(host, "click Screenshot Share Button", "click Gallery Button");
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,12 @@ public abstract class GameTest : IDisposable
     protected static bool OnScreen(string line)
     {
         return Host.Screenshot().Contains(line);
+    }
+
+    /// <summary>The camera's line of the screen listing: its position and size.</summary>
+    protected static string View()
+    {
+        return Host.Screenshot().Single(line => line.StartsWith("camera "));
     }
 
     /// <summary>Runs the commands a player's taps would send.</summary>

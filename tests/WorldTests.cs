@@ -74,12 +74,19 @@ public class WorldTests : WorldTest
     {
         Host host = StartBuilding("Creative");
         Assert.True(OnScreen("guitexture Standard Button [Standard]"));
-        Assert.False(OnScreen("guitexture Large Double Pillar Button [Large Double Pillar]"));
+        Assert.True(OnScreen("guitexture Right Wedge Block Button [Right Wedge Block]"));
+        Assert.False(OnScreen("guitexture Medium Pillar Button [Medium Pillar]"));
 
         Play(host, "click Menu Button Page Button", "wait 1");
 
         Assert.False(OnScreen("guitexture Standard Button [Standard]"));
+        Assert.True(OnScreen("guitexture Medium Pillar Button [Medium Pillar]"));
         Assert.True(OnScreen("guitexture Large Double Pillar Button [Large Double Pillar]"));
+        // A button of the other page is not on screen: a click on it builds nothing.
+        int built = Engine.SceneObjects().Count(o => o.name.EndsWith("(Clone)"));
+        Play(host, "click Standard Button", "wait 1");
+        Assert.Contains("Nothing named \"Standard Button\" is on screen.", Output.ToString());
+        Assert.Equal(built, Engine.SceneObjects().Count(o => o.name.EndsWith("(Clone)")));
     }
 
     [Fact]
@@ -124,17 +131,21 @@ public class WorldTests : WorldTest
         Camera camera = Camera.main;
         Vector3 before = camera.transform.position;
         Vector3 layer = GameObject.Find("Parallax Background").transform.GetChild(1).position;
+        string view = View();
 
         Play(host, "drag 1200 300 800 300");
         Assert.True(camera.transform.position.x > before.x);
         Assert.NotEqual(layer, GameObject.Find("Parallax Background").transform.GetChild(1).position);
+        Assert.NotEqual(view, view = View());
 
         float size = camera.orthographicSize;
         Play(host, "scroll -1");
         Assert.True(camera.orthographicSize > size);
+        Assert.NotEqual(view, view = View());
         size = camera.orthographicSize;
         Play(host, "pinch 600 200");
         Assert.True(camera.orthographicSize > size);
+        Assert.NotEqual(view, View());
 
         Play(host, "pinch 1800 100", "pinch 1800 100", "pinch 1800 100");
         Assert.True(camera.orthographicSize > Timer().photoEndFadeSize);
@@ -155,6 +166,15 @@ public class RoundTests : WorldTest
         Assert.False(Timer().simulationStarted);
         Assert.False(File.Exists(Path.Combine(saveFolder, "gameData3World1.dat")));
         Assert.False(OnScreen("animation Sorcerer: Rise"));
+
+        // Stage 3 hands out a roof: Play is refused while it is unused, and its button's highlight blinks red.
+        ClearRound(host);
+        ClearRound(host);
+        int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+        Play(host, "click Standard Button", "tap 960 " + line, "wait 1", "click Play Button");
+
+        Assert.False(Timer().simulationStarted);
+        Assert.True(OnScreen("guitexture Medium Roof Highlight [Button Highlight] RGBA(0.950, 0.050, 0.050, 0.500)"));
     }
 
     [Fact]
@@ -183,7 +203,7 @@ public class RoundTests : WorldTest
     {
         Host host = StartBuilding("Creative");
         Play(host, "click Creative Mode Counter Button");
-        Assert.True(OnScreen("guitexture Counter Number [CreativeModeCounterNumber5]"));
+        Assert.Contains(Host.Screenshot(), line => line.StartsWith("guitexture Counter Number [CreativeModeCounterNumber5]"));
         Play(host, "click Creative Mode Counter Button", "click Standard Button", "tap 960 540", "wait 1", "click Play Button", "wait 1");
         Assert.True(OnScreen("guitext Countdown: 4"));
 
@@ -225,6 +245,17 @@ public class DecorationTests : WorldTest
         int coloured = Coloured();
         Play(host, "click Undo Button", "wait 1");
         Assert.Equal(coloured - 1, Coloured());
+
+        // Stage 8 unlocks the banner: its first tap flips it about its art, which stays in place for the next tap.
+        ClearRound(host);
+        Play(host, "click Banner Button", "tap 300 500", "wait 1");
+        GameObject banner = Engine.SceneObjects().Single(o => o.name == "Banner(Clone)");
+        Vector3 art = Camera.main.WorldToScreenPoint(banner.GetComponent<Collider2D>().bounds.center);
+        Play(host, "tap " + (int)art.x + " " + (int)art.y, "wait 1");
+        Assert.Equal(180, banner.transform.eulerAngles.y, 1);
+        Assert.Equal(art, Camera.main.WorldToScreenPoint(banner.GetComponent<Collider2D>().bounds.center));
+        Play(host, "tap " + (int)art.x + " " + (int)art.y, "wait 1");
+        Assert.True(banner == null);
     }
 }
 
