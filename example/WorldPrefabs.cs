@@ -66,31 +66,28 @@ public static class WorldPrefabs
         foreach (KeyValuePair<string, int> deco in decorations)
         {
             string name = deco.Key.Replace(" ", "");
+            if (!(Resources.Load("Prefabs/Blocks/Decoration/" + name) is GameObject decoration))
+            {
+                decoration = Obj(name);
+                decoration.tag = "New Decoration Block";
+                decoration.AddComponent<DecorationBlock>().blockType = deco.Value;
+                Prefabs.DecorationArt(decoration, deco.Value);
+                if (name == "Clock")
+                {
+                    // Colouring a clock colours the sprites of its children 0 to 2, the hands.
+                    Clock clock = decoration.AddComponent<Clock>();
+                    clock.hoursHand = Obj("Hours Hand", decoration).transform;
+                    clock.minutesHand = Obj("Minutes Hand", decoration).transform;
+                    clock.secondsHand = Obj("Seconds Hand", decoration).transform;
+                    foreach (Transform hand in new[] { clock.hoursHand, clock.minutesHand, clock.secondsHand }) Sized(hand.gameObject, "Clock Hand", 0.1f, 0.8f);
+                }
+                Engine.RegisterAsset("Prefabs/Blocks/Decoration/" + name, decoration);
+            }
             // Type-2 items flip about Y with a 2.7 unit shift: their collider lies right of the pivot, as their art does.
             bool flipped = deco.Value == 2;
-            Vector2 size = new Vector2(flipped ? 2.7f : 2, 2), offset = new Vector2(flipped ? 1.35f : 0, 0);
-            if (Resources.Load("Prefabs/Blocks/Decoration/" + name) is GameObject existing)
-            {
-                BoxCollider2D collider = existing.AddComponent<BoxCollider2D>();
-                collider.size = size;
-                collider.offset = offset;
-                continue;
-            }
-            GameObject decoration = Obj(name);
-            decoration.tag = "New Decoration Block";
-            decoration.AddComponent<DecorationBlock>().blockType = deco.Value;
-            BoxCollider2D box = decoration.AddComponent<BoxCollider2D>();
-            box.size = size;
-            box.offset = offset;
-            Prefabs.DecorationArt(decoration, deco.Value);
-            if (name == "Clock")
-            {
-                Clock clock = decoration.AddComponent<Clock>();
-                clock.hoursHand = Obj("Hours Hand", decoration).transform;
-                clock.minutesHand = Obj("Minutes Hand", decoration).transform;
-                clock.secondsHand = Obj("Seconds Hand", decoration).transform;
-            }
-            Engine.RegisterAsset("Prefabs/Blocks/Decoration/" + name, decoration);
+            BoxCollider2D collider = decoration.AddComponent<BoxCollider2D>();
+            collider.size = new Vector2(flipped ? 2.7f : 2, 2);
+            collider.offset = new Vector2(flipped ? 1.35f : 0, 0);
         }
 
         StageBorder = Obj("Stage Border");

@@ -256,6 +256,14 @@ public class DecorationTests : WorldTest
         Assert.Equal(art, Camera.main.WorldToScreenPoint(banner.GetComponent<Collider2D>().bounds.center));
         Play(host, "tap " + (int)art.x + " " + (int)art.y, "wait 1");
         Assert.True(banner == null);
+
+        // Stage 11 unlocks the clock: colouring it colours its hands too.
+        ReachStage(host, 11);
+        Play(host, "click Clock Button", "tap 300 500", "wait 1", "click Color Picker Button", "tap 1132 702", "wait 1");
+        GameObject clock = Engine.SceneObjects().Single(o => o.name == "Clock(Clone)");
+        at = ScreenPoint(clock);
+        Play(host, "tap " + (int)at.x + " " + (int)at.y, "wait 1");
+        Assert.Equal(timer.chosenColor, clock.transform.GetChild(1).GetComponent<SpriteRenderer>().color);
     }
 }
 
