@@ -132,7 +132,7 @@ public class FailedRoundTests : WorldTest
         Host host = StartBuilding();
         ClearRound(host);
         ClearRound(host);
-        int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+        int line = StageLine();
         Play(host, "click Standard Button", "tap 960 " + line, "wait 1", "click Medium Roof Button", "tap 1400 " + (line + 250), "wait 1",
             "click Play Button", "wait 12");
         return host;

@@ -43,6 +43,12 @@ public abstract class WorldTest : GameTest
         if (OnScreen("button Danger Menu Close Button")) Play(host, "click Danger Menu Close Button", "wait 1");
     }
 
+    /// <summary>The screen height of the stage line.</summary>
+    protected static int StageLine()
+    {
+        return (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+    }
+
     protected static Vector3 ScreenPoint(GameObject go)
     {
         return Camera.main.WorldToScreenPoint(go.transform.position);
@@ -61,7 +67,7 @@ public abstract class WorldTest : GameTest
     /// <summary>A Standard block and every roof the stage needs on the stage line, then Play.</summary>
     protected static void BuildToTheLineAndPlay(Host host)
     {
-        int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+        int line = StageLine();
         // A tap on an outlined block or a removable zone offers to delete it: that offer is declined.
         void Tap(int x)
         {

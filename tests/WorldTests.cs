@@ -170,7 +170,7 @@ public class RoundTests : WorldTest
         // Stage 3 hands out a roof: Play is refused while it is unused, and its button's highlight blinks red.
         ClearRound(host);
         ClearRound(host);
-        int line = (int)ScreenPoint(Engine.SceneObjects().First(o => o.name == "Stage Border(Clone)")).y;
+        int line = StageLine();
         Play(host, "click Standard Button", "tap 960 " + line, "wait 1", "click Play Button");
 
         Assert.False(Timer().simulationStarted);
