@@ -100,10 +100,8 @@ public class AdvancedBuildingBlockButton : MonoBehaviour {
                 timerLogic.ActivateNewTutorialStep();
             }
             // Keeps track of the button that is active at any given time
-            else if (objectCreationLogic.activeButton != null)
+            if (objectCreationLogic.activeButton != null)
                 objectCreationLogic.activeButton.GetComponent<GUITexture>().color = objectCreationLogic.inactiveColor;
-            // Runs after the branch above, so a button clicked during the tutorial still becomes
-            // the active one, but the previous button keeps its active colour.
             objectCreationLogic.activeButton = this;
             objectCreationLogic.activeButton.GetComponent<GUITexture>().color = objectCreationLogic.activeColor;
 

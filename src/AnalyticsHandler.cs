@@ -30,10 +30,10 @@ public class AnalyticsHandler : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            // A duplicate starts no session of its own.
+            return;
         }
 
-        // This still runs on a duplicate that was just destroyed, because Destroy takes effect at
-        // the end of the frame.
         if (useFlurryAnalytics)
         {
             analyticsService = Flurry.Instance;

@@ -433,10 +433,11 @@ public class BasicBuildingBlock : MonoBehaviour
 
     private void OnDestroy()
     {
-        // The null check covers destruction before Start, when no TimerLogic was looked up.
-        if (outlined && timerLogic != null)
+        // The null check covers destruction before Start, when no TimerLogic was looked up. The
+        // outline registered in Start is removed even after ToggleBlockOutline cleared outlined.
+        if (outline != null && timerLogic != null)
         {
-            timerLogic.outlineFadingList.Remove(transform.GetChild(0).GetComponent<SpriteRenderer>());
+            timerLogic.outlineFadingList.Remove(outline);
         }    
     }
 

@@ -18,8 +18,9 @@ public class BlinkingObject : MonoBehaviour
     /// </summary>
     int repetitionsLeft = 0;
     /// <summary>
-    /// 1 sprite, 2 text, 3 GUITexture, 4 image; picks the target that StopBlinking resets. 0 until
-    /// the first Blink call.
+    /// 1 sprite, 2 text, 3 GUITexture, 4 image; picks the target that StopBlinking resets. Set when
+    /// a blink actually starts, so a request that exits at once leaves the running target's kind.
+    /// 0 until the first blink.
     /// </summary>
     int objectType = 0;
     SpriteRenderer activeSprite;
@@ -80,7 +81,6 @@ public class BlinkingObject : MonoBehaviour
             // Cleared first; otherwise the new fade would exit at its first step after an earlier
             // StopBlinking.
             blinkingInterrupted = false;
-            objectType = 1;
             repetitionsLeft = repetitions;
             blinkingSpeed = speed;
             coroutineSprite = StartCoroutine(HandleSpriteBlinkingProcess(sprite, startColor, keepAlpha, destroyAfterBlinking));
@@ -92,7 +92,6 @@ public class BlinkingObject : MonoBehaviour
         if (gameObject.activeInHierarchy && text.gameObject.activeInHierarchy)
         {
             blinkingInterrupted = false;
-            objectType = 2;
             repetitionsLeft = repetitions;
             blinkingSpeed = speed;
             coroutineText = StartCoroutine(HandleTextBlinkingProcess(text, startColor, keepAlpha, destroyAfterBlinking));
@@ -104,7 +103,6 @@ public class BlinkingObject : MonoBehaviour
         if (gameObject.activeInHierarchy && texture.gameObject.activeInHierarchy)
         {
             blinkingInterrupted = false;
-            objectType = 3;
             repetitionsLeft = repetitions;
             blinkingSpeed = speed;
             coroutineGUITexture = StartCoroutine(HandleGUITextureBlinkingProcess(texture, startColor, keepAlpha, destroyAfterBlinking));
@@ -116,7 +114,6 @@ public class BlinkingObject : MonoBehaviour
         if (gameObject.activeInHierarchy && image.gameObject.activeInHierarchy)
         {
             blinkingInterrupted = false;
-            objectType = 4;
             repetitionsLeft = repetitions;
             blinkingSpeed = speed;
             coroutineImage = StartCoroutine(HandleImageBlinkingProcess(image, startColor, keepAlpha, destroyAfterBlinking));
@@ -136,6 +133,7 @@ public class BlinkingObject : MonoBehaviour
             if (repetitionsLeft > 0)
                 repetitionsLeft--;
             activeSprite = sprite;
+            objectType = 1;
             int timeSteps = blinkingSpeed;
             float stepValue = 1.0f / timeSteps;
             float expiredTime = 0.0f;
@@ -202,6 +200,7 @@ public class BlinkingObject : MonoBehaviour
             if (repetitionsLeft > 0)
                 repetitionsLeft--;
             activeText = text;
+            objectType = 2;
             int timeSteps = blinkingSpeed;
             float stepValue = 1.0f / timeSteps;
             float expiredTime = 0.0f;
@@ -256,6 +255,7 @@ public class BlinkingObject : MonoBehaviour
             if (repetitionsLeft > 0)
                 repetitionsLeft--;
             activeTexture = texture;
+            objectType = 3;
             int timeSteps = blinkingSpeed;
             float stepValue = 1.0f / timeSteps;
             float expiredTime = 0.0f;
@@ -309,6 +309,7 @@ public class BlinkingObject : MonoBehaviour
             if (repetitionsLeft > 0)
                 repetitionsLeft--;
             activeImage = image;
+            objectType = 4;
             int timeSteps = blinkingSpeed;
             float stepValue = 1.0f / timeSteps;
             float expiredTime = 0.0f;

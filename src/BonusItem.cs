@@ -118,12 +118,14 @@ public class BonusItem : MonoBehaviour {
 					// counter.
 					if(triggerCounter == 0){
 						
-						// Resets to the scale and rotation captured in Start, which are only set
-						// when animate is true; animator is also only fetched then.
-						transform.localScale = initialScale;
-						transform.localRotation = initialRotation;
-						
-						animator.enabled = false;
+						// Resets to the scale and rotation captured in Start and stops the
+						// animator; all three exist only when animate is true.
+						if(animate){
+							transform.localScale = initialScale;
+							transform.localRotation = initialRotation;
+							
+							animator.enabled = false;
+						}
 						
 						gameObject.GetComponent<SpriteRenderer>().color = activeColor;
 						transform.GetChild(0).GetComponent<SpriteRenderer>().color = activeColor;
@@ -156,8 +158,10 @@ public class BonusItem : MonoBehaviour {
 			
 					if(triggerCounter == 0){
 						
-						animator.enabled = true;
-						animator.Play(string.Empty, 0, 0.0f);
+						if(animate){
+							animator.enabled = true;
+							animator.Play(string.Empty, 0, 0.0f);
+						}
 						
 						gameObject.GetComponent<SpriteRenderer>().color = inactiveColor;
 						transform.GetChild(0).GetComponent<SpriteRenderer>().color = inactiveColor;
@@ -188,8 +192,10 @@ public class BonusItem : MonoBehaviour {
 			
 				if(triggerCounter == 0){
 					
-					animator.enabled = true;
-					animator.Play(string.Empty, 0, 0.0f);
+					if(animate){
+						animator.enabled = true;
+						animator.Play(string.Empty, 0, 0.0f);
+					}
 					
 					gameObject.GetComponent<SpriteRenderer>().color = inactiveColor;
 					transform.GetChild(0).GetComponent<SpriteRenderer>().color = inactiveColor;

@@ -62,16 +62,16 @@ public class IntroDataHandler : MonoBehaviour
                     Split(new string[] { "|" }, System.StringSplitOptions.None);
                 string[] colorParts = entryParts[5].
                     Split(new string[] { "|" }, System.StringSplitOptions.None);
-                // Convert.ToSingle parses with the current culture, so the data relies on its
-                // decimal separator matching.
-                Vector3 pos = new Vector3(System.Convert.ToSingle(posParts[0]),
-                    System.Convert.ToSingle(posParts[1]), System.Convert.ToSingle(posParts[2]));
-                Quaternion rot = new Quaternion(System.Convert.ToSingle(rotParts[0]),
-                    System.Convert.ToSingle(rotParts[1]), System.Convert.ToSingle(rotParts[2]), System.Convert.ToSingle(rotParts[3]));
-                Vector3 scale = new Vector3(System.Convert.ToSingle(scaleParts[0]),
-                    System.Convert.ToSingle(scaleParts[1]), System.Convert.ToSingle(scaleParts[2]));
-                Color color = new Color(System.Convert.ToSingle(colorParts[0]),
-                System.Convert.ToSingle(colorParts[1]), System.Convert.ToSingle(colorParts[2]), System.Convert.ToSingle(colorParts[3]));
+                // The data is written with '.' as decimal separator, so it is parsed with the
+                // invariant culture whatever the device's locale.
+                Vector3 pos = new Vector3(System.Convert.ToSingle(posParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                    System.Convert.ToSingle(posParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(posParts[2], System.Globalization.CultureInfo.InvariantCulture));
+                Quaternion rot = new Quaternion(System.Convert.ToSingle(rotParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                    System.Convert.ToSingle(rotParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(rotParts[2], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(rotParts[3], System.Globalization.CultureInfo.InvariantCulture));
+                Vector3 scale = new Vector3(System.Convert.ToSingle(scaleParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                    System.Convert.ToSingle(scaleParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(scaleParts[2], System.Globalization.CultureInfo.InvariantCulture));
+                Color color = new Color(System.Convert.ToSingle(colorParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                System.Convert.ToSingle(colorParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(colorParts[2], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(colorParts[3], System.Globalization.CultureInfo.InvariantCulture));
 
                 // Names saved from instances carry the clone suffix, which has to be removed to
                 // find the prefab.
@@ -164,12 +164,12 @@ public class IntroDataHandler : MonoBehaviour
                 string[] rotParts = entryParts[3].Split(new string[] { "|" }, System.StringSplitOptions.None);
                 bool isKinematic = System.Convert.ToBoolean(entryParts[4]);
                 string[] colorParts = entryParts[5].Split(new string[] { "|" }, System.StringSplitOptions.None);
-                Vector3 pos = new Vector3(System.Convert.ToSingle(posParts[0]),
-                    System.Convert.ToSingle(posParts[1]), System.Convert.ToSingle(posParts[2]));
-                Quaternion rot = new Quaternion(System.Convert.ToSingle(rotParts[0]),
-                    System.Convert.ToSingle(rotParts[1]), System.Convert.ToSingle(rotParts[2]), System.Convert.ToSingle(rotParts[3]));
-                Color color = new Color(System.Convert.ToSingle(colorParts[0]),
-                System.Convert.ToSingle(colorParts[1]), System.Convert.ToSingle(colorParts[2]), System.Convert.ToSingle(colorParts[3]));
+                Vector3 pos = new Vector3(System.Convert.ToSingle(posParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                    System.Convert.ToSingle(posParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(posParts[2], System.Globalization.CultureInfo.InvariantCulture));
+                Quaternion rot = new Quaternion(System.Convert.ToSingle(rotParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                    System.Convert.ToSingle(rotParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(rotParts[2], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(rotParts[3], System.Globalization.CultureInfo.InvariantCulture));
+                Color color = new Color(System.Convert.ToSingle(colorParts[0], System.Globalization.CultureInfo.InvariantCulture),
+                System.Convert.ToSingle(colorParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(colorParts[2], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(colorParts[3], System.Globalization.CultureInfo.InvariantCulture));
 
                 if (name.Contains("(Clone)"))
                 {

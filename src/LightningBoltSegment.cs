@@ -111,8 +111,6 @@ public class LightningBoltSegment {
     	
     	lightningBoltSegmentInstance.transform.localScale += scaleVector;
     	
-    	// This sets the colour on the prefab, so it affects instances created afterwards, not the
-    	// one just made.
-    	lightningSegment.GetComponent<SpriteRenderer>().color = lineColor;
+    	lightningBoltSegmentInstance.GetComponent<SpriteRenderer>().color = lineColor;
 	}
 }

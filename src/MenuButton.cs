@@ -123,6 +123,7 @@ public class MenuButton : MonoBehaviour {
 							Vector3 buttonPosition = new Vector3(lastPosition.x - menuOffsetX, lastPosition.y - menuOffsetY, lastPosition.z);
 							pageButton.transform.position = buttonPosition;
 						}
+						menuBackground.GetComponent<GUITexture>().enabled = true;
 						menuDisplayed = true;
 					}
 
@@ -288,6 +289,7 @@ public class MenuButton : MonoBehaviour {
 			}
 
 			gameObject.GetComponent<GUITexture>().texture = activeTexture;
+			menuBackground.GetComponent<GUITexture>().enabled = true;
 
 			// lastPosition is reset so the next layout starts again from this button.
 			lastPosition = gameObject.transform.position;

@@ -359,7 +359,9 @@ public class ObjectCreationLogic : MonoBehaviour
 						menuButtonName = menuButtonName.Replace ("(Clone)", string.Empty);
 					}
 					
-					AdvancedBuildingBlockButton menuButtonOnScene = GameObject.Find(menuButtonName).GetComponent<AdvancedBuildingBlockButton>();
+					// Find returns null for a button that is inactive or gone; that entry is skipped.
+					GameObject menuButtonObject = GameObject.Find(menuButtonName);
+					AdvancedBuildingBlockButton menuButtonOnScene = menuButtonObject == null ? null : menuButtonObject.GetComponent<AdvancedBuildingBlockButton>();
 					
 					if (menuButtonOnScene != null) {
 						menuButtonOnScene.blockLimit = menuButtonMaxBlocks;
@@ -1094,7 +1096,8 @@ public class ObjectCreationLogic : MonoBehaviour
 		Transform newObject = Instantiate(activeBlockPrefab) as Transform;
 
 		// increase the global block spawn counter
-		if (ConsistentDataHandler.consistentDataHandler.globalMultiPurposeStorage[1] < 100001) {
+		// Start allows a scene without ConsistentDataHandler; the counter is then not kept.
+		if (ConsistentDataHandler.consistentDataHandler != null && ConsistentDataHandler.consistentDataHandler.globalMultiPurposeStorage[1] < 100001) {
 			ConsistentDataHandler.consistentDataHandler.globalMultiPurposeStorage[1] = ConsistentDataHandler.consistentDataHandler.globalMultiPurposeStorage[1] +1;					
 			
 			// achievement unlock checking for totalSpawnedBlockCounter

@@ -34,13 +34,11 @@ public partial class TimerLogic : MonoBehaviour {
 		// level.
 		lastLevelRedExpired = true;
 
+		// Stages from 30 get 3 special buttons, stages 6 to 29 get 2, and stage 0 or below gets
+		// none.
 		if (stage >= 30) {
 			specialButtonAmount = 3;
-		}
-
-		// This chain overrides the stage >= 30 value, so every stage from 6 up ends with 2 special
-		// buttons and stage 0 or below gets none.
-		if (stage >= 6) {
+		} else if (stage >= 6) {
 			specialButtonAmount = 2;
 		} else if (stage == 5) {
 			specialButtonAmount = 1;
@@ -443,9 +441,8 @@ public partial class TimerLogic : MonoBehaviour {
 							newBlocksCount++;
 						}
 
-						// The large roof records 2 here, unlike the value 4 used for the random
-						// large roof.
-						WorldDataHandler.worldDataHandler.lastLevelHadRed = 2;
+						// 4 marks the large roof, as for the random large roof.
+						WorldDataHandler.worldDataHandler.lastLevelHadRed = 4;
 						lastLevelRedExpired = false;
 					}
 				}

@@ -859,8 +859,8 @@ public partial class TimerLogic : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The blocks become destructible again and fully opaque. The loop stops at the first destroyed
-	/// block, and the list is cleared either way.
+	/// The blocks become destructible again and fully opaque. Destroyed blocks are skipped, and the
+	/// list is cleared.
 	/// </summary>
 	public void ActivateTutorialCastle() {
 		foreach(GameObject currentTutorialBlock in tutorialCastleBlocks) {
@@ -872,7 +872,7 @@ public partial class TimerLogic : MonoBehaviour {
 				tutorialBlockSprite.color = tempColor;
 			}
 			else {
-				break;
+				continue;
 			}
 		}
 		tutorialCastleBlocks.Clear();

@@ -611,7 +611,7 @@ public partial class TimerLogic : MonoBehaviour {
   // Function to check there is a stagefailure and toggles inGameMenuLogic accordingly
   private void OnTimerFinished() {
     finishedNewStage = false;    
-    List<GameObject> blocksToBeKilled = new List<GameObject>(); // only needed for undo
+    List<GameObject> blocksToBeKilled = new List<GameObject>();
     
 	// Turn off the creation via acid drop  
     if (levelDangerCode == 3) {
@@ -660,15 +660,16 @@ public partial class TimerLogic : MonoBehaviour {
         
         // If a building block is dropped over the border
         // The border works with a trigger system. When the first block (start) hits the border it is triggered and it stops the trigger handling process when the last block (end) hits it. 
-        if ( stageBorder.GetComponent<StageBorder>().triggerCounter > 0)
+        // A limited block lost above the border (code 2) keeps the stage lost, whatever the
+        // list order.
+        if ( stageBorder.GetComponent<StageBorder>().triggerCounter > 0 && inGameMenuLogic.stageFailureCode != 2)
           finishedNewStage = true;
       }      
     }
     
-    // The removed blocks are taken out of activeBuildingBlockList only on success; on failure the
-    // list still holds the destroyed objects, which blocksToBeKilled exists to serve undo.
-    if (finishedNewStage) {
-      // Update the ActiveBuildingBlockList only in this case
+    // The removed blocks are taken out of activeBuildingBlockList on success and on failure, so
+    // the list never holds destroyed objects.
+    if (blocksToBeKilled.Count > 0) {
       var updatedList = new List<GameObject>();
       // Except compares object references and also drops duplicates from the list.
       updatedList = activeBuildingBlockList.Except(blocksToBeKilled).ToList();

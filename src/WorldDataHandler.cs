@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
@@ -109,15 +110,15 @@ public class WorldDataHandler : MonoBehaviour
 
     string Vector3ToString(Vector3 inputVector)
     {
-        return inputVector.x.ToString() + "|" + inputVector.y.ToString() + "|" + inputVector.z.ToString();
+        return inputVector.x.ToString(CultureInfo.InvariantCulture) + "|" + inputVector.y.ToString(CultureInfo.InvariantCulture) + "|" + inputVector.z.ToString(CultureInfo.InvariantCulture);
     }
 
     Vector3 StringToVector3(string inputString)
     {
         string[] tempV3Data = inputString.Split('|');
-        Vector3 outputV3 = new Vector3(Convert.ToSingle(tempV3Data[0]),
-            Convert.ToSingle(tempV3Data[1]),
-            Convert.ToSingle(tempV3Data[2]));
+        Vector3 outputV3 = new Vector3(Convert.ToSingle(tempV3Data[0], CultureInfo.InvariantCulture),
+            Convert.ToSingle(tempV3Data[1], CultureInfo.InvariantCulture),
+            Convert.ToSingle(tempV3Data[2], CultureInfo.InvariantCulture));
         return outputV3;
     }
 
@@ -204,16 +205,16 @@ public class WorldDataHandler : MonoBehaviour
         foreach (GameObject bonusItemObject in bonusItemList)
         {
             bonusItemString += bonusItemObject.name + "," +
-                                bonusItemObject.transform.position.x.ToString() + "|" +
-                                bonusItemObject.transform.position.y.ToString() + "|" +
-                                bonusItemObject.transform.position.z.ToString() + "," +
-                                bonusItemObject.transform.rotation.x.ToString() + "|" +
-                                bonusItemObject.transform.rotation.y.ToString() + "|" +
-                                bonusItemObject.transform.rotation.z.ToString() + "|" +
-                                bonusItemObject.transform.rotation.w.ToString() + "," +
-                                bonusItemObject.transform.localScale.x.ToString() + "|" +
-                                bonusItemObject.transform.localScale.y.ToString() + "|" +
-                                bonusItemObject.transform.localScale.z.ToString() + ";";
+                                bonusItemObject.transform.position.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.position.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.position.z.ToString(CultureInfo.InvariantCulture) + "," +
+                                bonusItemObject.transform.rotation.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.rotation.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.rotation.z.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.rotation.w.ToString(CultureInfo.InvariantCulture) + "," +
+                                bonusItemObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                bonusItemObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture) + ";";
         }
         return bonusItemString;
     }
@@ -236,16 +237,16 @@ public class WorldDataHandler : MonoBehaviour
                 string[] rotationQuaternion = bonusItemEntryParts[2].Split('|');
                 string[] localScaleVector = bonusItemEntryParts[3].Split('|');
 
-                Vector3 position = new Vector3(Convert.ToSingle(positionVector[0]),
-                    Convert.ToSingle(positionVector[1]),
-                    Convert.ToSingle(positionVector[2]));
-                Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0]),
-                    Convert.ToSingle(rotationQuaternion[1]),
-                    Convert.ToSingle(rotationQuaternion[2]),
-                    Convert.ToSingle(rotationQuaternion[3]));
-                Vector3 localScale = new Vector3(Convert.ToSingle(localScaleVector[0]),
-                    Convert.ToSingle(localScaleVector[1]),
-                    Convert.ToSingle(localScaleVector[2]));
+                Vector3 position = new Vector3(Convert.ToSingle(positionVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(positionVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(positionVector[2], CultureInfo.InvariantCulture));
+                Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[2], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[3], CultureInfo.InvariantCulture));
+                Vector3 localScale = new Vector3(Convert.ToSingle(localScaleVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(localScaleVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(localScaleVector[2], CultureInfo.InvariantCulture));
 
                 if (bonusItemName.Contains("(Clone)"))
                 {
@@ -267,20 +268,20 @@ public class WorldDataHandler : MonoBehaviour
             Color decorationBlockColor = decorationBlockObject.GetComponentInChildren<SpriteRenderer>().color;
             decorationBlockString += decorationBlockObject.name + "," +
                                     decorationBlockObject.tag + "," +
-                                    decorationBlockObject.transform.position.x.ToString() + "|" +
-                                    decorationBlockObject.transform.position.y.ToString() + "|" +
-                                    decorationBlockObject.transform.position.z.ToString() + "," +
-                                    decorationBlockObject.transform.rotation.x.ToString() + "|" +
-                                    decorationBlockObject.transform.rotation.y.ToString() + "|" +
-                                    decorationBlockObject.transform.rotation.z.ToString() + "|" +
-                                    decorationBlockObject.transform.rotation.w.ToString() + "," +
-                                    decorationBlockObject.transform.localScale.x.ToString() + "|" +
-                                    decorationBlockObject.transform.localScale.y.ToString() + "|" +
-                                    decorationBlockObject.transform.localScale.z.ToString() + "," +
-                                    decorationBlockColor.r.ToString() + "|" +
-                                    decorationBlockColor.g.ToString() + "|" +
-                                    decorationBlockColor.b.ToString() + "|" +
-                                    decorationBlockColor.a.ToString() + ";";
+                                    decorationBlockObject.transform.position.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.position.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.position.z.ToString(CultureInfo.InvariantCulture) + "," +
+                                    decorationBlockObject.transform.rotation.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.rotation.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.rotation.z.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.rotation.w.ToString(CultureInfo.InvariantCulture) + "," +
+                                    decorationBlockObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture) + "," +
+                                    decorationBlockColor.r.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockColor.g.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockColor.b.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    decorationBlockColor.a.ToString(CultureInfo.InvariantCulture) + ";";
         }
         return decorationBlockString;
     }
@@ -308,20 +309,20 @@ public class WorldDataHandler : MonoBehaviour
                 string[] localScaleVector = decorationBlockEntryParts[4].Split('|');
                 string[] colorVector = decorationBlockEntryParts[5].Split('|');
 
-                Vector3 position = new Vector3(Convert.ToSingle(positionVector[0]),
-                    Convert.ToSingle(positionVector[1]),
-                    Convert.ToSingle(positionVector[2]));
-                Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0]),
-                    Convert.ToSingle(rotationQuaternion[1]),
-                    Convert.ToSingle(rotationQuaternion[2]),
-                    Convert.ToSingle(rotationQuaternion[3]));
-                Vector3 localScale = new Vector3(Convert.ToSingle(localScaleVector[0]),
-                    Convert.ToSingle(localScaleVector[1]),
-                    Convert.ToSingle(localScaleVector[2]));
-                Color color = new Color(Convert.ToSingle(colorVector[0]),
-                    Convert.ToSingle(colorVector[1]),
-                    Convert.ToSingle(colorVector[2]),
-                    Convert.ToSingle(colorVector[3]));
+                Vector3 position = new Vector3(Convert.ToSingle(positionVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(positionVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(positionVector[2], CultureInfo.InvariantCulture));
+                Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[2], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[3], CultureInfo.InvariantCulture));
+                Vector3 localScale = new Vector3(Convert.ToSingle(localScaleVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(localScaleVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(localScaleVector[2], CultureInfo.InvariantCulture));
+                Color color = new Color(Convert.ToSingle(colorVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(colorVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(colorVector[2], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(colorVector[3], CultureInfo.InvariantCulture));
 
                 if (decorationBlockName.Contains("(Clone)"))
                 {
@@ -410,8 +411,14 @@ public class WorldDataHandler : MonoBehaviour
             {
                 file = File.Open(Application.persistentDataPath + "/gameData" + activeSavegameId.ToString() + "World" + currentWorld.ToString() + ".dat", FileMode.Open);
             }
-            gameData = (PersistentData)(formatter.Deserialize(file));
-            file.Close();
+            try
+            {
+                gameData = (PersistentData)(formatter.Deserialize(file));
+            }
+            finally
+            {
+                file.Close();
+            }
         }
         else if (mode == 3)
         {
@@ -445,9 +452,16 @@ public class WorldDataHandler : MonoBehaviour
                 file = File.Open(Application.persistentDataPath + "/gameData" + activeSavegameId.ToString() + "World" + currentWorld.ToString() + ".dat", FileMode.Open);
             }
             CryptoStream cryptoStream = new CryptoStream(file, cryptoTransform, CryptoStreamMode.Read);
-            gameData = (PersistentData)(formatter.Deserialize(cryptoStream));
-            file.Close();
-            cryptoStream.Close();
+            // Closed also when a corrupt save makes Deserialize throw.
+            try
+            {
+                gameData = (PersistentData)(formatter.Deserialize(cryptoStream));
+            }
+            finally
+            {
+                file.Close();
+                cryptoStream.Close();
+            }
         }
         return gameData;
     }
@@ -461,18 +475,18 @@ public class WorldDataHandler : MonoBehaviour
             Color buildingBlockColor = buildingBlockItem.GetComponentInChildren<SpriteRenderer>().color;
             buildingBlockString += buildingBlockItem.name + "," +
                                     buildingBlockItem.tag + "," +
-                                    buildingBlockItem.transform.position.x.ToString() + "|" +
-                                    buildingBlockItem.transform.position.y.ToString() + "|" +
-                                    buildingBlockItem.transform.position.z.ToString() + "," +
-                                    buildingBlockItem.transform.rotation.x.ToString() + "|" +
-                                    buildingBlockItem.transform.rotation.y.ToString() + "|" +
-                                    buildingBlockItem.transform.rotation.z.ToString() + "|" +
-                                    buildingBlockItem.transform.rotation.w.ToString() + "," +
+                                    buildingBlockItem.transform.position.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockItem.transform.position.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockItem.transform.position.z.ToString(CultureInfo.InvariantCulture) + "," +
+                                    buildingBlockItem.transform.rotation.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockItem.transform.rotation.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockItem.transform.rotation.z.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockItem.transform.rotation.w.ToString(CultureInfo.InvariantCulture) + "," +
                                     buildingBlockItem.GetComponent<Rigidbody2D>().freezeRotation + "," +
-                                    buildingBlockColor.r.ToString() + "|" +
-                                    buildingBlockColor.g.ToString() + "|" +
-                                    buildingBlockColor.b.ToString() + "|" +
-                                    buildingBlockColor.a.ToString() + ";";
+                                    buildingBlockColor.r.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockColor.g.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockColor.b.ToString(CultureInfo.InvariantCulture) + "|" +
+                                    buildingBlockColor.a.ToString(CultureInfo.InvariantCulture) + ";";
         }
         return buildingBlockString;
     }
@@ -538,17 +552,17 @@ public class WorldDataHandler : MonoBehaviour
                 bool freezeRotationBool = Convert.ToBoolean(entryParts[4]);
                 string[] colorVector = entryParts[5].Split('|');
 
-                Vector3 position = new Vector3(Convert.ToSingle(positionVector[0]),
-                    Convert.ToSingle(positionVector[1]),
-                    Convert.ToSingle(positionVector[2]));
-                Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0]),
-                    Convert.ToSingle(rotationQuaternion[1]),
-                    Convert.ToSingle(rotationQuaternion[2]),
-                    Convert.ToSingle(rotationQuaternion[3]));
-                Color color = new Color(Convert.ToSingle(colorVector[0]),
-                    Convert.ToSingle(colorVector[1]),
-                    Convert.ToSingle(colorVector[2]),
-                    Convert.ToSingle(colorVector[3]));
+                Vector3 position = new Vector3(Convert.ToSingle(positionVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(positionVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(positionVector[2], CultureInfo.InvariantCulture));
+                Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[2], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(rotationQuaternion[3], CultureInfo.InvariantCulture));
+                Color color = new Color(Convert.ToSingle(colorVector[0], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(colorVector[1], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(colorVector[2], CultureInfo.InvariantCulture),
+                    Convert.ToSingle(colorVector[3], CultureInfo.InvariantCulture));
 
                 if (buildingBlockName.Contains("(Clone)"))
                 {
@@ -636,20 +650,20 @@ public class WorldDataHandler : MonoBehaviour
             Color ghostObjectColor = ghostObject.GetComponentInChildren<SpriteRenderer>().color;
             ghostObjectString += ghostObject.name + "," +
                                 ghostObject.tag + "," +
-                                ghostObject.transform.position.x.ToString() + "|" +
-                                ghostObject.transform.position.y.ToString() + "|" +
-                                ghostObject.transform.position.z.ToString() + "," +
-                                ghostObject.transform.rotation.x.ToString() + "|" +
-                                ghostObject.transform.rotation.y.ToString() + "|" +
-                                ghostObject.transform.rotation.z.ToString() + "|" +
-                                ghostObject.transform.rotation.w.ToString() + "," +
-                                ghostObject.transform.localScale.x.ToString() + "|" +
-                                ghostObject.transform.localScale.y.ToString() + "|" +
-                                ghostObject.transform.localScale.z.ToString() + "," +
-                                ghostObjectColor.r.ToString() + "|" +
-                                ghostObjectColor.g.ToString() + "|" +
-                                ghostObjectColor.b.ToString() + "|" +
-                                ghostObjectColor.a.ToString() + ";";
+                                ghostObject.transform.position.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.position.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.position.z.ToString(CultureInfo.InvariantCulture) + "," +
+                                ghostObject.transform.rotation.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.rotation.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.rotation.z.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.rotation.w.ToString(CultureInfo.InvariantCulture) + "," +
+                                ghostObject.transform.localScale.x.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.localScale.y.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObject.transform.localScale.z.ToString(CultureInfo.InvariantCulture) + "," +
+                                ghostObjectColor.r.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObjectColor.g.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObjectColor.b.ToString(CultureInfo.InvariantCulture) + "|" +
+                                ghostObjectColor.a.ToString(CultureInfo.InvariantCulture) + ";";
         }
         return ghostObjectString;
     }
@@ -678,20 +692,20 @@ public class WorldDataHandler : MonoBehaviour
                     string[] localScaleVector = ghostObjectEntryParts[4].Split('|');
                     string[] colorVector = ghostObjectEntryParts[5].Split('|');
 
-                    Vector3 position = new Vector3(Convert.ToSingle(positionVector[0]),
-                        Convert.ToSingle(positionVector[1]),
-                        Convert.ToSingle(positionVector[2]));
-                    Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0]),
-                        Convert.ToSingle(rotationQuaternion[1]),
-                        Convert.ToSingle(rotationQuaternion[2]),
-                        Convert.ToSingle(rotationQuaternion[3]));
-                    Vector3 localScale = new Vector3(Convert.ToSingle(localScaleVector[0]),
-                        Convert.ToSingle(localScaleVector[1]),
-                        Convert.ToSingle(localScaleVector[2]));
-                    Color color = new Color(Convert.ToSingle(colorVector[0]),
-                        Convert.ToSingle(colorVector[1]),
-                        Convert.ToSingle(colorVector[2]),
-                        Convert.ToSingle(colorVector[3]));
+                    Vector3 position = new Vector3(Convert.ToSingle(positionVector[0], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(positionVector[1], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(positionVector[2], CultureInfo.InvariantCulture));
+                    Quaternion rotation = new Quaternion(Convert.ToSingle(rotationQuaternion[0], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(rotationQuaternion[1], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(rotationQuaternion[2], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(rotationQuaternion[3], CultureInfo.InvariantCulture));
+                    Vector3 localScale = new Vector3(Convert.ToSingle(localScaleVector[0], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(localScaleVector[1], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(localScaleVector[2], CultureInfo.InvariantCulture));
+                    Color color = new Color(Convert.ToSingle(colorVector[0], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(colorVector[1], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(colorVector[2], CultureInfo.InvariantCulture),
+                        Convert.ToSingle(colorVector[3], CultureInfo.InvariantCulture));
 
                     if (ghostObjectName.Contains("(Clone)"))
                     {

@@ -84,6 +84,10 @@ public class IntroTests : GameTest
         Play(host, "wait 3.6");
         Assert.True(OnScreen("guitext Countdown: 1"));
         Assert.Contains(Host.Screenshot(), line => line.StartsWith("sprite Lightning Segment(Clone)"));
+        // Every segment takes its bolt's line colour (black); the prefab keeps its own.
+        Assert.All(Engine.SceneObjects().Where(o => o.name == "Lightning Segment(Clone)"),
+            segment => Assert.Equal(0f, segment.GetComponent<SpriteRenderer>().color.r));
+        Assert.Equal(Color.white, Prefabs.LightningSegment.GetComponent<SpriteRenderer>().color);
         Play(host, "wait 1");
 
         Assert.True(OnScreen("guitext Countdown: 0"));

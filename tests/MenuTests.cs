@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -38,13 +39,16 @@ public class InGameMenuTests : WorldTest
     public void ASavedSlotKeepsItsDateLabelAndLoadingItRestoresTheTower()
     {
         Host host = StartWithABlock();
+        // A device whose locale writes decimals with a comma, as the save's fields are split on commas.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Play(host, "key escape", "click Save Button", "wait 1", "click Save Slot 1", "wait 1");
         Assert.True(File.Exists(Path.Combine(saveFolder, "gameData4World1.dat")));
         string label = ConsistentDataHandler.consistentDataHandler.savegameLabelsWorld1[0].Replace("\n", " / ");
         Assert.NotEqual("Empty", label);
         Assert.True(OnScreen("text Save Slot 1 Label: " + label));
         Play(host, "key escape", "key escape");
-        Vector3 placed = Camera.main.WorldToScreenPoint(Engine.SceneObjects().Last(o => o.name == "StandardBlock(Clone)").transform.position);
+        Vector3 saved = Engine.SceneObjects().Last(o => o.name == "StandardBlock(Clone)").transform.position;
+        Vector3 placed = Camera.main.WorldToScreenPoint(saved);
         Play(host, "tap " + (int)placed.x + " " + (int)(placed.y - 40), "wait 1"); // below the stage line that crosses it
         Assert.Equal(5, Placed());
 
@@ -53,6 +57,7 @@ public class InGameMenuTests : WorldTest
         Play(host, "click Load Slot 1", "wait 2");
 
         Assert.Equal(6, Placed());
+        Assert.Contains(Blocks("StandardBlock"), block => block.transform.position == saved);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,6 +11,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly string saveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     protected GameTest()
     {
@@ -49,5 +51,6 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Directory.Delete(saveFolder, true);
+        CultureInfo.CurrentCulture = culture;
     }
 }

@@ -73,6 +73,11 @@ public class WorldTests : WorldTest
     public void TheBuildMenuPagesPastSevenButtonsInCreativeMode()
     {
         Host host = StartBuilding("Creative");
+        Assert.True(OnScreen("guitexture Menu Button Background [Menu Background]"));
+        Play(host, "click Menu Button", "wait 1");
+        Assert.False(OnScreen("guitexture Menu Button Background [Menu Background]"));
+        Play(host, "click Menu Button", "wait 1");
+        Assert.True(OnScreen("guitexture Menu Button Background [Menu Background]"));
         Assert.True(OnScreen("guitexture Standard Button [Standard]"));
         Assert.True(OnScreen("guitexture Right Wedge Block Button [Right Wedge Block]"));
         Assert.False(OnScreen("guitexture Medium Pillar Button [Medium Pillar]"));
@@ -158,6 +163,29 @@ public class WorldTests : WorldTest
 public class RoundTests : WorldTest
 {
     [Fact]
+    public void StopBlinkingRestoresTheRunningBlinkWhenAnotherKindWasAskedForMeanwhile()
+    {
+        BlinkingObject blinker = null;
+        SpriteRenderer sprite = null;
+        UnityEngine.UI.Text text = null;
+        Engine.Build(() =>
+        {
+            blinker = new GameObject("Blinker").AddComponent<BlinkingObject>();
+            sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+            text = new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
+        });
+        sprite.color = Color.black;
+        blinker.BlinkSprite(sprite, Color.red, false, 1, false, 40);
+        Engine.Frame();
+        blinker.BlinkText(text, Color.red, false, 1, false, 40);
+        Engine.Frame();
+
+        blinker.StopBlinking();
+
+        Assert.Equal(Color.black, sprite.color);
+    }
+
+    [Fact]
     public void PlayIsRefusedWhileTheStageLineIsNotReached()
     {
         Host host = StartBuilding();
@@ -211,6 +239,12 @@ public class RoundTests : WorldTest
 
         Assert.True(OnScreen("text Cleared Slot 0: Level / 1"));
         Assert.Equal(2, WorldDataHandler.worldDataHandler.currentStage);
+
+        // A block dropped above the line is removed and the round fails: the round's list keeps no destroyed block.
+        Play(host, "click Continue Button", "wait 2", "click Video Overlay Picture", "wait 1", "click Video Close Button", "wait 1");
+        Play(host, "click Standard Button", "tap 960 " + (StageLine() + 300), "wait 1", "click Play Button", "wait 12");
+        Assert.Equal(2, WorldDataHandler.worldDataHandler.currentStage);
+        Assert.DoesNotContain(Timer().activeBuildingBlockList, block => block == null);
     }
 }
 
