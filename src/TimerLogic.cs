@@ -612,6 +612,7 @@ public partial class TimerLogic : MonoBehaviour {
   private void OnTimerFinished() {
     finishedNewStage = false;    
     List<GameObject> blocksToBeKilled = new List<GameObject>();
+    bool limitedBlockLost = false;
     
 	// Turn off the creation via acid drop  
     if (levelDangerCode == 3) {
@@ -648,6 +649,7 @@ public partial class TimerLogic : MonoBehaviour {
               }
 
               finishedNewStage = false;
+              limitedBlockLost = true;
             } else {
               blocksToBeKilled.Add(building_block);
               Destroy(building_block);
@@ -660,9 +662,8 @@ public partial class TimerLogic : MonoBehaviour {
         
         // If a building block is dropped over the border
         // The border works with a trigger system. When the first block (start) hits the border it is triggered and it stops the trigger handling process when the last block (end) hits it. 
-        // A limited block lost above the border (code 2) keeps the stage lost, whatever the
-        // list order.
-        if ( stageBorder.GetComponent<StageBorder>().triggerCounter > 0 && inGameMenuLogic.stageFailureCode != 2)
+        // A limited block lost above the border keeps the stage lost, whatever the list order.
+        if ( stageBorder.GetComponent<StageBorder>().triggerCounter > 0 && !limitedBlockLost)
           finishedNewStage = true;
       }      
     }
