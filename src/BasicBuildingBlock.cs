@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using GameIDs;
 
 /// <summary>
 /// Handles one building block's placement physics, click deletion, drag colouring, outline
@@ -164,7 +165,7 @@ public class BasicBuildingBlock : MonoBehaviour
                         if(objectCreationLogic.activeButton != null && !objectCreationLogic.activeButton.unlimitedUse && objectCreationLogic.activeButton.tag.Contains("Deco") && objectCreationLogic.activeButton.limitReached)
                         {
                             // Menu 23 opens when a limited decoration button has run out.
-                            objectCreationLogic.gameObject.GetComponent<InGameMenuLogic>().ToggleInGameMenu(23);
+                            objectCreationLogic.gameObject.GetComponent<InGameMenuLogic>().ToggleInGameMenu((int)InGameMenuIDs.BLOCK_DEPLETED);
                         }
                     }
                     else
@@ -311,7 +312,7 @@ public class BasicBuildingBlock : MonoBehaviour
                         timerLogic.lastOutlinedObject = this.gameObject;
 
                         // Menu 26 opens recolouring for the last outlined object.
-                        inGameMenuLogic.ToggleInGameMenu(26);
+                        inGameMenuLogic.ToggleInGameMenu((int)InGameMenuIDs.OUTLINE_TOUCHED);
                     }
                 }
             }

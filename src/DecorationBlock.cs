@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using GameIDs;
 
 /// <summary>
 /// Handles a decoration item: drag colouring, tap-through orientation phases and deletion once
@@ -48,7 +49,7 @@ public class DecorationBlock : MonoBehaviour
             //If the player tries to get a decoration block while none are left, open the decoration item shortage menu
             if (objectCreationLogic.activeButton != null && !objectCreationLogic.activeButton.unlimitedUse && objectCreationLogic.activeButton.tag.Contains("Deco") && objectCreationLogic.activeButton.limitReached)
             {
-                objectCreationLogic.gameObject.GetComponent<InGameMenuLogic>().ToggleInGameMenu(23);
+                objectCreationLogic.gameObject.GetComponent<InGameMenuLogic>().ToggleInGameMenu((int)InGameMenuIDs.BLOCK_DEPLETED);
             }
         }
 

@@ -5,6 +5,7 @@ using UnityEngine.Video;
 using System.Collections.Generic;
 
 using UnityEngine.SceneManagement;
+using GameIDs;
 
 using System.IO;
 
@@ -235,7 +236,7 @@ public class InGameMenuLogic : MonoBehaviour
 					}
 					else
 					{
-						ToggleInGameMenu(0);
+						ToggleInGameMenu((int)InGameMenuIDs.MAIN_MENU);
 					}
 				}
 				else
@@ -307,7 +308,7 @@ public class InGameMenuLogic : MonoBehaviour
 					}
 					else
 					{
-						ToggleInGameMenu(0);
+						ToggleInGameMenu((int)InGameMenuIDs.MAIN_MENU);
 					}
 				}
 				else
@@ -916,11 +917,11 @@ public class InGameMenuLogic : MonoBehaviour
 		}
 		else if(menuType == 12 && lastButtonClicked == 0)
 		{
-			ToggleInGameMenu(0);
+			ToggleInGameMenu((int)InGameMenuIDs.MAIN_MENU);
 		}
 		else if(menuType == 13)
 		{
-			ToggleInGameMenu(0);
+			ToggleInGameMenu((int)InGameMenuIDs.MAIN_MENU);
 		}
 		else
 		{
@@ -1036,7 +1037,7 @@ public class InGameMenuLogic : MonoBehaviour
 			}
 			else if(menuType == 16 && lastButtonClicked == 0)
 			{
-				ToggleInGameMenu(0);
+				ToggleInGameMenu((int)InGameMenuIDs.MAIN_MENU);
 			}
 			else if(menuType == 17)
 			{
