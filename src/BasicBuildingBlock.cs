@@ -495,7 +495,7 @@ public class BasicBuildingBlock : MonoBehaviour
 
         // blinkingSpeed is the number of frames; zero skips the loop and sets the end colour at
         // once, while a negative value does the same.
-        float stepValue = 1f / (float)timeSteps;
+        float stepValue = 1f / timeSteps;
         float expiredTime = 0f;
 
         Color adjustedStartColor = startColor;

@@ -262,7 +262,7 @@ public class BonusItem : MonoBehaviour {
 		
 		if(crystalParticlePrefab != null){
 			
-			crystalParticles = Instantiate(crystalParticlePrefab, transform.position, Quaternion.Euler(-90.0f, 0.0f, 0.0f)) as GameObject;
+			crystalParticles = Instantiate(crystalParticlePrefab, transform.position, Quaternion.Euler(-90.0f, 0.0f, 0.0f));
 		
 			crystalParticles.transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.y);
 		}

@@ -48,7 +48,7 @@ public class ColorSpace : MonoBehaviour
         // bottom-left screen rect.
         if (rect.Contains(new Vector2(e.mousePosition.x, Screen.height - e.mousePosition.y)))
         {
-            Vector3 globalMousePosVector = (Vector3)Input.mousePosition -
+            Vector3 globalMousePosVector = Input.mousePosition -
                 textureLowerLeftCornerVector;
             Vector2 pixelUV = Vector3.Scale(globalMousePosVector,
                 textureShrinkFactorsVector);

@@ -135,7 +135,7 @@ public class IntroDataHandler : MonoBehaviour
             waitingTime = 0.01f;
             // Waits yield to at least one frame, so the actual build time also depends on frame
             // rate.
-            blocksPerIteration = Mathf.CeilToInt((float)singleBuildingBlockEntries.Length / (constructionTime / waitingTime));
+            blocksPerIteration = Mathf.CeilToInt(singleBuildingBlockEntries.Length / (constructionTime / waitingTime));
         }
         foreach (string buildingBlockEntry in singleBuildingBlockEntries)
         {

@@ -142,7 +142,7 @@ public class IntroLogic : MonoBehaviour
 				sorcerer.GetComponent<Sorcerer> ().Rise (5f);
 				// Spreads the events evenly over the countdown. With initialTime 5 and 10 events,
 				// one fires every 0.5 seconds.
-				StartCoroutine (TriggerSimulationEvents (numberSimulationEvents, initialTime / (float)numberSimulationEvents));
+				StartCoroutine (TriggerSimulationEvents (numberSimulationEvents, initialTime / numberSimulationEvents));
 				triggerSimulationEnding = true;
 				triggerSimulationBeginning = false;
 

@@ -98,7 +98,7 @@ public class LightningBoltSegment {
     	
     	float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
     	
-    	lightningBoltSegmentInstance = MonoBehaviour.Instantiate(lightningSegment, middlePoint, Quaternion.identity) as GameObject;
+    	lightningBoltSegmentInstance = MonoBehaviour.Instantiate(lightningSegment, middlePoint, Quaternion.identity);
     	
     	if(inBackground){
     		

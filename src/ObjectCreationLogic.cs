@@ -155,7 +155,7 @@ public class ObjectCreationLogic : MonoBehaviour
 
 			if (videoCreationActive && !activeGUI) {
 				GameObject clickHighlightPrefab = (GameObject)Resources.Load("prefabs/ClickHighlight", typeof(GameObject));
-				clickHighlight = (GameObject)Instantiate(clickHighlightPrefab);
+				clickHighlight = Instantiate(clickHighlightPrefab);
 				// The highlight is positioned in 0..1 viewport units (pixel divided by screen
 				// size), as a GUITexture expects. For example, a press at pixel 960 on a 1920-wide
 				// screen gives x 0.5.
@@ -252,7 +252,7 @@ public class ObjectCreationLogic : MonoBehaviour
 					} else {
 						// Chaotic mode spawns without touching the undo history, the button
 						// counters or blocksLeftInStage.
-						Transform newObject = Instantiate(activeBlockPrefab) as Transform;
+						Transform newObject = Instantiate(activeBlockPrefab);
 						// The click is converted to world units first, because RoundToPosition
 						// works in world coordinates.
 						endPosition = Camera.main.ScreenToWorldPoint(endPosition);
@@ -543,7 +543,7 @@ public class ObjectCreationLogic : MonoBehaviour
 			// generation phase (top to bottom)
 			// for every shooting star instantiate the prefab
 			for (int i = 0; i < numShootingStars; i++) {
-				Transform shootingStarTransform = Instantiate(shootingStarPrefab) as Transform;
+				Transform shootingStarTransform = Instantiate(shootingStarPrefab);
 				
 				// determine the new position for every star (base it on the tower's position)
 				float randomActiveBlockXPosition = activeBuildingBlockList[UnityEngine.Random.Range(0,activeBuildingBlockList.Count)].transform.position.x;
@@ -597,7 +597,7 @@ public class ObjectCreationLogic : MonoBehaviour
 				// generation phase (top to bottom)
 				// for every acid drop instantiate the prefab
 
-				Transform acidDropTransform = Instantiate(acidDropPrefab) as Transform;
+				Transform acidDropTransform = Instantiate(acidDropPrefab);
 				int randomPosition = UnityEngine.Random.Range(0,activeBuildingBlockList.Count);
 
 				acidDropTransform.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -50);
@@ -646,7 +646,7 @@ public class ObjectCreationLogic : MonoBehaviour
 		int waitingOffset = 0;
 
 		for (int i = 0; i < numRocks; i++) {
-			Transform fallingRockTransform = Instantiate(fallingRockPrefab) as Transform;
+			Transform fallingRockTransform = Instantiate(fallingRockPrefab);
 				
 			fallingRockTransform.gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(-5.0f, -50.0f);
 			// create the new position of the star (based on the asteroid belt)
@@ -710,7 +710,7 @@ public class ObjectCreationLogic : MonoBehaviour
 			// generation phase 1 (fireflies that chase a random target)
 			// for every firefly instantiate the prefab
 			for (int i = 0; i < numAggressiveFireflies; i++) {
-				Transform fireflyTransform = Instantiate(fireflyPrefab) as Transform;
+				Transform fireflyTransform = Instantiate(fireflyPrefab);
 				
 				// The upper bound Count-1 is exclusive, so the last block in the list is never
 				// picked as a target.
@@ -746,7 +746,7 @@ public class ObjectCreationLogic : MonoBehaviour
 			
 			// generation phase 2 (normally spawning fireflies)			
 			for (int i = 0; i < 3; i++) {
-				Transform fireflyTransform = Instantiate(fireflyPrefab) as Transform;
+				Transform fireflyTransform = Instantiate(fireflyPrefab);
 				
 				// apply position and scale
 				float randomActiveBlockXPosition = UnityEngine.Random.Range(-199f, -155f);
@@ -1093,7 +1093,7 @@ public class ObjectCreationLogic : MonoBehaviour
 	public GameObject SpawnBlock (Vector3 spawnPosition, bool useScreenPoints) {
 
 		// instantiate new object to spawn
-		Transform newObject = Instantiate(activeBlockPrefab) as Transform;
+		Transform newObject = Instantiate(activeBlockPrefab);
 
 		// increase the global block spawn counter
 		// Start allows a scene without ConsistentDataHandler; the counter is then not kept.

@@ -182,7 +182,7 @@ public class TouchReadyCamera : MonoBehaviour {
 				pinchedSize = (timerLogic.currentTopCameraBorder - timerLogic.currentBottomCameraBorder) / 2;
 			}
 
-			float dif = pinchedSize - (float)previouslyPinched;
+			float dif = pinchedSize - previouslyPinched;
 
 			// Large jumps go in whole steps, so OnZoom sees each size along the way. Example: 80
 			// to 73.6 steps to 74, then line 185 sets 73.6.
