@@ -62,9 +62,9 @@ public class AdvancedBuildingBlockButton : MonoBehaviour {
         HandleMenuVisibility(true);
         if (standardButton)
             scriptsGameObject.GetComponent<ObjectCreationLogic>().referenceButton = this;
-        GUITexture[] nameTexts = gameObject.GetComponentsInChildren<GUITexture>();
-        foreach (GUITexture text in nameTexts)
-            text.enabled = false;
+        GUITexture[] buttonTextures = gameObject.GetComponentsInChildren<GUITexture>();
+        foreach (GUITexture buttonTexture in buttonTextures)
+            buttonTexture.enabled = false;
         gameObject.GetComponentInChildren<GUIText>().enabled = false;
         initialisationPhaseOver = true;
         // Deco tags force unlimitedUse here, after HandleMenuVisibility has already run with the
@@ -405,9 +405,9 @@ public class AdvancedBuildingBlockButton : MonoBehaviour {
     public void DisableButtonInMenu()
     {
         menuButtonGameObject.GetComponent<MenuButton>().buttonList.Remove(this);
-        GUITexture[] nameTexts = gameObject.GetComponentsInChildren<GUITexture>();
-        foreach (GUITexture text in nameTexts)
-            text.enabled = false;
+        GUITexture[] buttonTextures = gameObject.GetComponentsInChildren<GUITexture>();
+        foreach (GUITexture buttonTexture in buttonTextures)
+            buttonTexture.enabled = false;
         gameObject.GetComponentInChildren<GUIText>().enabled = false;
         // These Buttons aren't hidden upon reaching a certain limit, but they become unavailable for building until the menu is left
         if (unlocked)

@@ -81,9 +81,7 @@ public class BonusItem : MonoBehaviour {
 					
 					if(other.tag.Equals("Bonus Item")){
 						
-						Transform decorationBlockParent = other.transform;
-		
-						BonusItem otherBonusItem = decorationBlockParent.GetComponent<BonusItem>();
+						BonusItem otherBonusItem = other.transform.GetComponent<BonusItem>();
 						
 						// When two bonus items overlap, only the first to see the other not yet
 						// being destroyed removes itself, so one of the pair survives.

@@ -21,8 +21,8 @@ public class ColorSpace : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GameObject comingFrom = GameObject.Find("Scripts");
-        timerLogic = comingFrom.GetComponent<TimerLogic>();
+        GameObject scriptsGameObject = GameObject.Find("Scripts");
+        timerLogic = scriptsGameObject.GetComponent<TimerLogic>();
         colorPickerButton = colorPickerButtonPrefab.GetComponent<AdvancedBuildingBlockButton>();
         colorSpaceGUITexture = gameObject.GetComponent<GUITexture>();
         colorSpace2DTexture = (Texture2D)colorSpaceGUITexture.texture;

@@ -79,11 +79,11 @@ public class ForbiddenZone : MonoBehaviour
 			if (!(other.gameObject == null) && other.gameObject.tag.Equals("Active Building Block"))
 			{
 				BasicBuildingBlock basicBuildingBlockScript = other.gameObject.GetComponent<BasicBuildingBlock>();
-				int actParamD = 1;						// For blinking of WaterForbiddenZone (which slightly gets cut off otherwise)
+				int blinkRepetitions = 1;						// For blinking of WaterForbiddenZone (which slightly gets cut off otherwise)
 				if (transform.name.Equals("ForbiddenTip"))
 				{
 					// The value is the blink count passed to BlinkSprite when not freezing.
-					actParamD = 3;						// to highlight blocks entering the tip-forbidden zone (above each mine shaft... to prevent slipping)
+					blinkRepetitions = 3;						// to highlight blocks entering the tip-forbidden zone (above each mine shaft... to prevent slipping)
 				}
 				
 				// Only mark object's sprites if markDestruction is set to true:
@@ -101,7 +101,7 @@ public class ForbiddenZone : MonoBehaviour
 					}
 					else
 					{
-						GetComponent<BlinkingObject>().BlinkSprite(GetComponent<SpriteRenderer>(), Color.red, keepMarkingAlpha, actParamD, false, 20);
+						GetComponent<BlinkingObject>().BlinkSprite(GetComponent<SpriteRenderer>(), Color.red, keepMarkingAlpha, blinkRepetitions, false, 20);
 					}
 				}
 

@@ -62,8 +62,7 @@ public class IntroCamera : MonoBehaviour
                         targetPosition = GetComponent<Camera>().ScreenToWorldPoint(targetPosition);
                         // The grabbed world point stays under the cursor: the camera moves by the
                         // offset between where it was grabbed and where it now maps.
-                        Vector3 tmpUp = initialPosition - targetPosition;
-                        transform.position += tmpUp;
+                        transform.position += initialPosition - targetPosition;
                     }
                     if (!introLogic.simulationStarted && zoomingAllowed)
                     {

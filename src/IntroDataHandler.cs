@@ -79,12 +79,12 @@ public class IntroDataHandler : MonoBehaviour
                 {
                     name = name.Replace("(Clone)", string.Empty);
                 }
-                GameObject comingFrom = Instantiate(Resources.Load("Prefabs/Blocks/Decoration/" + name),
+                GameObject recreatedDecorationBlock = Instantiate(Resources.Load("Prefabs/Blocks/Decoration/" + name),
                     pos, rot) as GameObject;
                 // The placement behaviour is removed, so the intro copies are for display only.
-                Destroy(comingFrom.GetComponent<DecorationBlock>());
-                comingFrom.transform.localScale = scale;
-                comingFrom.GetComponentInChildren<SpriteRenderer>().color = color;
+                Destroy(recreatedDecorationBlock.GetComponent<DecorationBlock>());
+                recreatedDecorationBlock.transform.localScale = scale;
+                recreatedDecorationBlock.GetComponentInChildren<SpriteRenderer>().color = color;
             }
         }
         // Runs only after the decoration pass, which is the final stage of every build, so the
@@ -162,7 +162,7 @@ public class IntroDataHandler : MonoBehaviour
                 string tag = entryParts[1];
                 string[] posParts = entryParts[2].Split(new string[] { "|" }, System.StringSplitOptions.None);
                 string[] rotParts = entryParts[3].Split(new string[] { "|" }, System.StringSplitOptions.None);
-                bool isKinematic = System.Convert.ToBoolean(entryParts[4]);
+                bool freezeRotation = System.Convert.ToBoolean(entryParts[4]);
                 string[] colorParts = entryParts[5].Split(new string[] { "|" }, System.StringSplitOptions.None);
                 Vector3 pos = new Vector3(System.Convert.ToSingle(posParts[0], System.Globalization.CultureInfo.InvariantCulture),
                     System.Convert.ToSingle(posParts[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(posParts[2], System.Globalization.CultureInfo.InvariantCulture));
@@ -175,28 +175,28 @@ public class IntroDataHandler : MonoBehaviour
                 {
                     name = name.Replace("(Clone)", string.Empty);
                 }
-                GameObject comingFrom = Instantiate(Resources.Load("Prefabs/Blocks/" + name),
+                GameObject recreatedBlock = Instantiate(Resources.Load("Prefabs/Blocks/" + name),
                     pos, rot) as GameObject;
-                Destroy(comingFrom.GetComponent<BasicBuildingBlock>());
-                if (comingFrom.name.Contains("Limited") && comingFrom.GetComponent<LimitedBuildingBlock>() != null)
+                Destroy(recreatedBlock.GetComponent<BasicBuildingBlock>());
+                if (recreatedBlock.name.Contains("Limited") && recreatedBlock.GetComponent<LimitedBuildingBlock>() != null)
                 {
-                    Destroy(comingFrom.GetComponent<LimitedBuildingBlock>());
+                    Destroy(recreatedBlock.GetComponent<LimitedBuildingBlock>());
                 }
-                comingFrom.GetComponentInChildren<SpriteRenderer>().color = color;
-                // The fourth field sets only freezeRotation; the body is made Static at once so
+                recreatedBlock.GetComponentInChildren<SpriteRenderer>().color = color;
+                // Only freezeRotation is restored; the body is made Static at once so
                 // blocks stay still until the whole set has been placed.
-                comingFrom.GetComponent<Rigidbody2D>().freezeRotation = isKinematic;
-                comingFrom.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+                recreatedBlock.GetComponent<Rigidbody2D>().freezeRotation = freezeRotation;
+                recreatedBlock.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
                 // Steps 0 and 1 show every block as a black silhouette.
                 if (currentIntroStep < 2)
                 {
-                    comingFrom.GetComponentInChildren<SpriteRenderer>().color = Color.black;
+                    recreatedBlock.GetComponentInChildren<SpriteRenderer>().color = Color.black;
                 }
                 if (tag.Equals("Fixed Building Block"))
                 {
-                    comingFrom.tag = "Fixed Building Block";
+                    recreatedBlock.tag = "Fixed Building Block";
                 }
-                completeBuildingBlockList.Add(comingFrom);
+                completeBuildingBlockList.Add(recreatedBlock);
             }
         }
         // Bodies are made dynamic only after every block exists, so nothing falls before its
